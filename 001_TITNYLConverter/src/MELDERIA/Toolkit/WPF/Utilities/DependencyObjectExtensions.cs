@@ -1,0 +1,38 @@
+using System.Reflection;
+
+namespace MELDERIA.Toolkit.WPF.Utilities
+{
+    public static class DependencyObjectExtensions
+    {
+        private static readonly PropertyInfo InheritanceContextProp = typeof(DependencyObject).GetProperty("InheritanceContext", BindingFlags.Instance | BindingFlags.NonPublic);
+
+        /// <summary>
+        /// Walks upward from the element. It tries the logical tree, then the visual tree for
+        /// FrameworkElement, then the content parent, then the non-public inheritance context.
+        /// </summary>
+        public static IEnumerable<DependencyObject> GetParents(this DependencyObject child)
+        {
+            while (child != null)
+            {
+                var parent = LogicalTreeHelper.GetParent(child);
+                if (parent is null)
+                {
+                    // Try the visual tree.
+                    if (child is FrameworkElement)
+                        parent = VisualTreeHelper.GetParent(child);
+                    // Could not find the parent in the logical tree nor the visual tree.
+                    // Try other methods.
+                    if (parent is null && child is ContentElement)
+                        parent = ContentOperations.GetParent((ContentElement)child);
+                    if (parent is null)
+                        parent = InheritanceContextProp.GetValue(child, null) as DependencyObject;
+                }
+
+                child = parent;
+                // The parent is yielded before the loop checks it, so the last item in the
+                // sequence is always null.
+                yield return parent;
+            }
+        }
+    }
+}

@@ -1,0 +1,75 @@
+namespace Syleto.Import.CivilHelper;
+
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
+
+public class GeometryHelper {
+    /// <summary>
+    /// Angles are in radians, turned counterclockwise about Z from the X axis; the result is where
+    /// the two tangent lines cross.
+    /// </summary>
+    public static Point3d GetPIPoint(Point3d StartPoint, double StartAngle, Point3d EndPoint, double EndAngle, double ApproximateLength) {
+        // get start and end point, build line through each point along its angle, with the approximate length to both sides
+        var PointVector = Vector3d.XAxis;
+        PointVector = PointVector.RotateBy(StartAngle, Vector3d.ZAxis);
+        // Each line runs ApproximateLength to both sides of its point, for example 50 gives a
+        // 100-unit line centred on the point.
+        var NeweVectorEmptyPositive = PointVector.MultiplyBy(ApproximateLength);
+        PointVector = Vector3d.XAxis;
+        PointVector = PointVector.RotateBy(StartAngle, Vector3d.ZAxis);
+        var NeweVectorEmptypNegative = PointVector.MultiplyBy(-ApproximateLength);
+
+        Point3d STARTPOINTLINE = StartPoint.Add(NeweVectorEmptyPositive);
+        Point3d ENDPOINTLINE = StartPoint.Add(NeweVectorEmptypNegative);
+        var NewLineDown = new Line(STARTPOINTLINE, ENDPOINTLINE);
+
+        PointVector = Vector3d.XAxis;
+        PointVector = PointVector.RotateBy(EndAngle, Vector3d.ZAxis);
+        var ENDVECTORPOsitive = PointVector.MultiplyBy(ApproximateLength);
+        PointVector = Vector3d.XAxis;
+        PointVector = PointVector.RotateBy(EndAngle, Vector3d.ZAxis);
+        var ENDVECTORNEGAtive = PointVector.MultiplyBy(-ApproximateLength);
+
+        Point3d LINESTARTPOSTOADD = EndPoint.Add(ENDVECTORPOsitive);
+        Point3d LINEENDPOSTOADD = EndPoint.Add(ENDVECTORNEGAtive);
+        var NewLineUp = new Line(LINESTARTPOSTOADD, LINEENDPOSTOADD);
+
+        // Lines are extended when intersecting, so the length only needs to be nonzero; StartPoint
+        // picks the nearest crossing.
+        var IntersectionPoint = GetIntersectionPoint(NewLineUp, NewLineDown, StartPoint);
+
+        return IntersectionPoint;
+    }
+
+    /// <summary>
+    /// With IsCloseTo the crossing nearest PointToCompare is returned, otherwise the farthest.
+    /// </summary>
+    public static Point3d GetIntersectionPoint(Entity E1, Entity E2, Point3d PointToCompare, bool IsCloseTo = true) {
+        try {
+            double Distance = 0;
+            var P3dCol = new Point3dCollection();
+            E1.IntersectWith(E2, Intersect.ExtendBoth, P3dCol, IntPtr.Zero, IntPtr.Zero);
+            var points = new List<Point3d>();
+            foreach (Point3d point3d in P3dCol) {
+                points.Add(point3d);
+            }
+
+            if (IsCloseTo) {
+                // With no crossings, such as parallel lines, Min throws and the catch returns the
+                // origin.
+                Distance = points.Select(i => i.DistanceTo(new Point3d(PointToCompare.X, PointToCompare.Y, PointToCompare.Z))).Min();
+            } else if (!IsCloseTo) {
+                Distance = points.Select(i => i.DistanceTo(new Point3d(PointToCompare.X, PointToCompare.Y, PointToCompare.Z))).Max();
+            }
+
+            // Exact equality holds because each distance comes from the same calculation as the
+            // chosen value.
+            return points.Where(i => i.DistanceTo(new Point3d(PointToCompare.X, PointToCompare.Y, PointToCompare.Z)) == Distance).FirstOrDefault();
+        } catch {
+            return Point3d.Origin;
+        }
+    }
+}
