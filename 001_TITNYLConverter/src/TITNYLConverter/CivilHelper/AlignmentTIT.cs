@@ -266,10 +266,13 @@ namespace TITNYLConverter.CivilHelper
         private AlignmentEntity AddLastEntityAsSpiral(Alignment alignment, TITHelper.TITData PreviousEntity, TITHelper.TITData CurrentEntity)
         {
 
-            alignment.Entities.AddFloatSpiral(PreviousEntity.CivilAlignmentEntity.EntityId, CurrentEntity.Geometry.CivilEndRadius,
+            AlignmentEntity spiral = alignment.Entities.AddFloatSpiral(PreviousEntity.CivilAlignmentEntity.EntityId, CurrentEntity.Geometry.CivilEndRadius,
                 CurrentEntity.Length, CurrentEntity.Geometry.IsClockWise, SpiralType.Clothoid);
 
-            return null;
+            CurrentEntity.IsAlreadyCreated = true;
+            CurrentEntity.CivilAlignmentEntity = spiral;
+
+            return spiral;
         }
 
         private AlignmentEntity AddTwoSpiralsBetweenTangents(Alignment alignment, TITHelper.TITData PreviousEntity, TITHelper.TITData NextEntity,
