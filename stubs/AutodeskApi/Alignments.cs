@@ -31,7 +31,7 @@ namespace Autodesk.Civil.DatabaseServices
 
         public Point2d ReferencePoint
         {
-            get => referencePoint ?? Entities.Curves.FirstOrDefault()?.StartPoint ?? new Point2d();
+            get => referencePoint ?? new Point2d();
             set => referencePoint = value;
         }
 
