@@ -15,15 +15,28 @@ namespace Autodesk.Civil.DatabaseServices
     /// <summary>Named as the add-ins call it: HAlignment is the horizontal alignment root.</summary>
     public enum AlignmentType { Centerline, Offset, CurbReturn, Utility, Rail, HAlignment }
 
+    public enum CurveParamType { CurveLength }
+
+    public enum StationEquationType { Increasing, Decreasing }
+
     public class Alignment : Entity
     {
         private Point2d? referencePoint;
 
-        internal Alignment() { Entities = new AlignmentEntityCollection(this); }
+        internal Alignment()
+        {
+            Entities = new AlignmentEntityCollection(this);
+            StationEquations = new StationEquationCollection();
+        }
 
         public string Name { get; set; }
         public AlignmentType AlignmentType { get; private set; }
         public AlignmentEntityCollection Entities { get; }
+        public StationEquationCollection StationEquations { get; }
+        public CANTCurveCollection CANTCurves { get; } = new CANTCurveCollection();
+        public ObjectId StyleId { get; set; }
+        public ObjectId LabelStyleId { get; set; }
+        public ObjectId LayerId { get; set; }
         internal List<ObjectId> ProfileIds { get; } = new List<ObjectId>();
 
         /// <summary>The station at ReferencePoint, which defaults to the start of the first entity added.</summary>
@@ -74,7 +87,7 @@ namespace Autodesk.Civil.DatabaseServices
             if (AllIn(database).Any(a => a.Name == alignmentName))
                 throw new ArgumentException($"An alignment named '{alignmentName}' exists.", nameof(alignmentName));
             var modelSpace = (BlockTableRecord)database.GetObject(((BlockTable)database.GetObject(database.BlockTableId))[BlockTableRecord.ModelSpace]);
-            return modelSpace.AppendEntity(new Alignment { Name = alignmentName, AlignmentType = alignmentType });
+            return modelSpace.AppendEntity(new Alignment { Name = alignmentName, AlignmentType = alignmentType, LayerId = layerId, StyleId = styleId, LabelStyleId = labelSetId });
         }
 
         /// <summary>The name itself when free, else the name with the first free number in brackets.</summary>
@@ -91,8 +104,123 @@ namespace Autodesk.Civil.DatabaseServices
 
     public abstract class AlignmentEntity
     {
+        internal readonly List<AlignmentSubEntity> SubEntities = new List<AlignmentSubEntity>();
+
         public int EntityId { get; internal set; }
         internal Alignment Alignment { get; set; }
+        public int SubEntityCount => SubEntities.Count;
+        public AlignmentSubEntity this[int index] => SubEntities[index];
+    }
+
+    /// <summary>A piece of a compound entity; its stations follow from where it lies in its entity.</summary>
+    public abstract class AlignmentSubEntity
+    {
+        internal AlignmentCurve Parent { get; set; }
+        internal double Offset { get; set; }
+        public Point2d StartPoint { get; internal set; }
+        public Point2d EndPoint { get; internal set; }
+        public double Length { get; internal set; }
+        public double StartStation => Parent.StartStation + Offset;
+        public double EndStation => StartStation + Length;
+    }
+
+    public class AlignmentSubEntityLine : AlignmentSubEntity
+    {
+        public double Direction { get; internal set; }
+    }
+
+    public class AlignmentSubEntityArc : AlignmentSubEntity
+    {
+        public double Radius { get; internal set; }
+        public bool Clockwise { get; internal set; }
+        public double StartDirection { get; internal set; }
+        public double EndDirection { get; internal set; }
+    }
+
+    public class AlignmentSubEntitySpiral : AlignmentSubEntity
+    {
+        public double RadiusIn { get; internal set; }
+        public double RadiusOut { get; internal set; }
+        public SpiralDirectionType Direction { get; internal set; }
+        public double StartDirection { get; internal set; }
+        public double EndDirection { get; internal set; }
+    }
+
+    public class StationEquation
+    {
+        internal StationEquationCollection Collection { get; set; }
+        public double RawStationBack { get; internal set; }
+        public double StationAhead { get; internal set; }
+        public StationEquationType EquationType { get; internal set; }
+
+        /// <summary>The station just before the equation, as the equations before it number it.</summary>
+        public double StationBack => RawStationBack + Collection.TakeWhile(e => e != this).Sum(e => e.StationAhead - e.StationBack);
+    }
+
+    /// <summary>Station equations in raw station order.</summary>
+    public class StationEquationCollection : IEnumerable<StationEquation>
+    {
+        private readonly List<StationEquation> items = new List<StationEquation>();
+
+        public int Count => items.Count;
+
+        public StationEquation Add(double rawStationBack, double stationAhead, StationEquationType equationType)
+        {
+            var equation = new StationEquation { Collection = this, RawStationBack = rawStationBack, StationAhead = stationAhead, EquationType = equationType };
+            items.Insert(items.Count(e => e.RawStationBack <= rawStationBack), equation);
+            return equation;
+        }
+
+        public IEnumerator<StationEquation> GetEnumerator() => items.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    /// <summary>A cant curve; its critical stations carry the applied cant.</summary>
+    public class CANTCurve
+    {
+        public double StartStation { get; internal set; }
+        public double EndStation { get; internal set; }
+        public CantPivotMethodType CantPivotMethod { get; set; }
+        public CANTCriticalStationCollection CANTCriticalStations { get; } = new CANTCriticalStationCollection();
+    }
+
+    public class CANTCurveCollection : IEnumerable<CANTCurve>
+    {
+        private readonly List<CANTCurve> items = new List<CANTCurve>();
+
+        public int Count => items.Count;
+
+        public CANTCurve AddUserDefinedCurve(double startStation, double endStation)
+        {
+            items.Add(new CANTCurve { StartStation = startStation, EndStation = endStation });
+            return items[items.Count - 1];
+        }
+
+        public IEnumerator<CANTCurve> GetEnumerator() => items.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public class CANTCriticalStation
+    {
+        public double Station { get; set; }
+
+        /// <summary>The cant in metres; the stand-in lets it be set.</summary>
+        public double AppliedCANT { get; set; }
+        public string TransitionDescription { get; set; }
+    }
+
+    public class CANTCriticalStationCollection : IEnumerable<CANTCriticalStation>
+    {
+        private readonly List<CANTCriticalStation> items = new List<CANTCriticalStation>();
+
+        public CANTCriticalStation Add(double station, SuperelevationCriticalStationType stationType, SuperelevationAttainmentRegionType regionType)
+        {
+            items.Add(new CANTCriticalStation { Station = station });
+            return items[items.Count - 1];
+        }
+
+        public IEnumerator<CANTCriticalStation> GetEnumerator() => items.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     /// <summary>One piece of the alignment; curvature is signed, positive turning clockwise.</summary>
@@ -133,10 +261,10 @@ namespace Autodesk.Civil.DatabaseServices
         public double EndDirection => EndHeading;
     }
 
-    /// <summary>Spiral-spiral group between two tangents, joined plainly from one to the other.</summary>
+    /// <summary>Spiral-spiral group between two tangents, joined plainly from one to the other by the line it is made of.</summary>
     public class AlignmentSCS : AlignmentCurve { }
 
-    /// <summary>Spiral-spiral group between two curves, joined plainly from one to the other.</summary>
+    /// <summary>Spiral-spiral group between two curves, joined plainly from one to the other by the line it is made of.</summary>
     public class AlignmentSTS : AlignmentCurve { }
 
     public class AlignmentEntityCollection : IEnumerable<AlignmentEntity>
@@ -207,6 +335,26 @@ namespace Autodesk.Civil.DatabaseServices
             return Insert(items.IndexOf(previous) + 1, spiral);
         }
 
+        /// <summary>An arc of the given length, tangent to the end of the previous entity.</summary>
+        public AlignmentArc AddFloatingCurve(int previousEntityId, double radius, double paramValue, CurveParamType paramType, bool isClockwise)
+        {
+            var previous = Curve(previousEntityId);
+            double turn = isClockwise ? 1 : -1, sweep = paramValue / radius, heading = previous.EndHeading + turn * sweep / 2, chord = 2 * radius * Math.Sin(sweep / 2);
+            var end = new Point2d(previous.EndPoint.X + chord * Math.Sin(heading), previous.EndPoint.Y + chord * Math.Cos(heading));
+            return Insert(items.IndexOf(previous) + 1, new AlignmentArc
+            {
+                StartPoint = previous.EndPoint,
+                EndPoint = end,
+                Length = paramValue,
+                Radius = radius,
+                Clockwise = isClockwise,
+                StartHeading = previous.EndHeading,
+                EndHeading = previous.EndHeading + turn * sweep,
+                StartCurvature = turn / radius,
+                EndCurvature = turn / radius,
+            });
+        }
+
         public AlignmentLine AddFloatingLine(double length, int nextEntityId)
         {
             var next = Curve(nextEntityId);
@@ -242,6 +390,8 @@ namespace Autodesk.Civil.DatabaseServices
             group.Length = previous.EndPoint.GetDistanceTo(next.StartPoint);
             group.StartHeading = previous.EndHeading;
             group.EndHeading = next.StartHeading;
+            var line = Line(group.StartPoint, group.EndPoint);
+            group.SubEntities.Add(new AlignmentSubEntityLine { Parent = group, StartPoint = line.StartPoint, EndPoint = line.EndPoint, Length = line.Length, Direction = line.Direction });
             return Insert(items.IndexOf(previous) + 1, group);
         }
 

@@ -25,6 +25,7 @@ namespace Autodesk.AutoCAD.ApplicationServices
     {
         private int count;
         public Document MdiActiveDocument { get; set; }
+        public Document CurrentDocument => MdiActiveDocument;
 
         /// <summary>Opens a new drawing on a default database and makes it the active one.</summary>
         public Document Add(string templateFileName)
@@ -32,6 +33,15 @@ namespace Autodesk.AutoCAD.ApplicationServices
             MdiActiveDocument = new Document($"Drawing{++count}.dwg", new Database(true, false));
             return MdiActiveDocument;
         }
+    }
+}
+
+namespace Autodesk.AutoCAD.ApplicationServices
+{
+    /// <summary>The host's application object; the same document manager as the core one.</summary>
+    public static class Application
+    {
+        public static DocumentCollection DocumentManager => Core.Application.DocumentManager;
     }
 }
 

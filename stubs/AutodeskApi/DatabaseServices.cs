@@ -28,6 +28,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public static bool operator ==(ObjectId a, ObjectId b) => a.Equals(b);
         public static bool operator !=(ObjectId a, ObjectId b) => !a.Equals(b);
         public override string ToString() => $"({handle})";
+
+        /// <summary>Opens the object in the top transaction, which the stand-in's live objects need not.</summary>
+        public DBObject GetObject(OpenMode mode) => Database.GetObject(this);
     }
 
     public class ObjectIdCollection : List<ObjectId>
@@ -40,10 +43,16 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     public enum FindFileHint { Default }
 
-    public class DBObject
+    public enum FileOpenMode { OpenForReadAndReadShare }
+
+    public class DBObject : IDisposable
     {
         public ObjectId ObjectId { get; internal set; }
         public Database Database => ObjectId.Database;
+
+        public void Dispose()
+        {
+        }
     }
 
     public class Entity : DBObject
@@ -141,6 +150,15 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public ObjectId LayerTableId { get; }
         public ObjectId BlockTableId { get; }
         public ObjectId LayerZero { get; }
+        public ObjectId Clayer => LayerZero;
+        public DatabaseSummaryInfo SummaryInfo { get; set; } = new DatabaseSummaryInfoBuilder().ToDatabaseSummaryInfo();
+
+        /// <summary>The stand-in has no reader for the host's drawing format.</summary>
+        public void ReadDwgFile(string fileName, FileOpenMode mode, bool allowCPConversion, string password)
+        {
+            if (!File.Exists(fileName)) throw new FileNotFoundException("eFileNotFound", fileName);
+            throw new NotSupportedException("The stand-in reads no drawing files.");
+        }
 
         internal ObjectId AddObject(DBObject dbObject)
         {
@@ -192,6 +210,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public DBObject GetObject(ObjectId id, OpenMode mode) => database.GetObject(id);
 
+        public DBObject GetObject(ObjectId id, OpenMode mode, bool openErased) => database.GetObject(id);
+
         public void AddNewlyCreatedDBObject(DBObject obj, bool add)
         {
             if (add) database.AddObject(obj);
@@ -204,6 +224,23 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public void Dispose()
         {
         }
+    }
+
+    /// <summary>The drawing's properties; the stand-in keeps only the custom ones.</summary>
+    public class DatabaseSummaryInfo
+    {
+        internal DatabaseSummaryInfo(IDictionary customProperties) { CustomProperties = customProperties; }
+        internal IDictionary CustomProperties { get; }
+    }
+
+    public class DatabaseSummaryInfoBuilder
+    {
+        public DatabaseSummaryInfoBuilder() { }
+        public DatabaseSummaryInfoBuilder(DatabaseSummaryInfo info) { CustomPropertyTable = new Hashtable(info.CustomProperties); }
+
+        public IDictionary CustomPropertyTable { get; } = new Hashtable();
+
+        public DatabaseSummaryInfo ToDatabaseSummaryInfo() => new DatabaseSummaryInfo(new Hashtable(CustomPropertyTable));
     }
 
     public class HostApplicationServices

@@ -15,7 +15,7 @@ namespace Autodesk.Civil.DatabaseServices
         private Profile(Alignment alignment)
         {
             PVIs = new ProfilePVICollection(alignment);
-            Entities = new ProfileEntityCollection();
+            Entities = new ProfileEntityCollection(PVIs);
         }
 
         public string Name { get; set; }
@@ -69,15 +69,31 @@ namespace Autodesk.Civil.DatabaseServices
 
     public class ProfileEntity
     {
+        public double StartStation { get; internal set; }
+        public double EndStation { get; internal set; }
     }
 
+    public class ProfileTangent : ProfileEntity
+    {
+        public double StartElevation { get; internal set; }
+        public double EndElevation { get; internal set; }
+    }
+
+    /// <summary>A vertical curve on its PVI; its ends are where it meets the two grades.</summary>
     public class ProfileCircular : ProfileEntity
     {
         public double Radius { get; internal set; }
+        public double PVIStation { get; internal set; }
+        public double PVIElevation { get; internal set; }
     }
 
-    public class ProfileEntityCollection
+    /// <summary>The entities follow from the PVIs: tangents between them, shortened by the curves on them.</summary>
+    public class ProfileEntityCollection : IEnumerable<ProfileEntity>
     {
+        private readonly ProfilePVICollection pvis;
+
+        internal ProfileEntityCollection(ProfilePVICollection pvis) { this.pvis = pvis; }
+
         public ProfileCircular AddFreeCircularCurveByPVIAndRadius(ProfilePVI pvi, double radius)
         {
             var curve = new ProfileCircular { Radius = radius };
@@ -85,5 +101,30 @@ namespace Autodesk.Civil.DatabaseServices
             pvi.PVIType = ProfilePVIType.Curve;
             return curve;
         }
+
+        public IEnumerator<ProfileEntity> GetEnumerator()
+        {
+            var points = pvis.ToList();
+            var entities = new List<ProfileEntity>();
+            double station = points.FirstOrDefault()?.RawStation ?? 0, elevation = points.FirstOrDefault()?.Elevation ?? 0;
+            for (int i = 1; i < points.Count; i++)
+            {
+                ProfilePVI previous = points[i - 1], pvi = points[i];
+                double grade = (pvi.Elevation - previous.Elevation) / (pvi.RawStation - previous.RawStation), half = 0;
+                double next = i < points.Count - 1 ? (points[i + 1].Elevation - pvi.Elevation) / (points[i + 1].RawStation - pvi.RawStation) : grade;
+                if (pvi.VerticalCurve is ProfileCircular curve && i < points.Count - 1)
+                {
+                    half = curve.Radius * Math.Abs(next - grade) / 2;
+                    (curve.PVIStation, curve.PVIElevation, curve.StartStation, curve.EndStation) = (pvi.RawStation, pvi.Elevation, pvi.RawStation - half, pvi.RawStation + half);
+                }
+                entities.Add(new ProfileTangent { StartStation = station, StartElevation = elevation, EndStation = pvi.RawStation - half, EndElevation = pvi.Elevation - grade * half });
+                if (half > 0) entities.Add(pvi.VerticalCurve);
+                station = pvi.RawStation + half;
+                elevation = pvi.Elevation + next * half;
+            }
+            return entities.GetEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 }

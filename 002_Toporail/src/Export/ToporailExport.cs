@@ -91,7 +91,7 @@ namespace Toporail.Export
                                             catch { }
 
                                             TopoRailObject topoRailObject = new TopoRailObject(alignment);
-                                            topoRailObject.AddAlignmentEntities(CivilAlignment.SortEntities(alignment.Entities));
+                                            topoRailObject.AddAlignmentEntities(TITNYLConverter.CivilHelper.AlignmentHelper.GetSortedEntities(alignment.Entities));
                                             List<AlignmentSubEntity> subentities = alignment.GetSubEntities().ToList();
                                             topoRailObject.AddAlignmentSubEntities(subentities);
                                             // Sorted after entities and sub-entities are both
@@ -177,7 +177,7 @@ namespace Toporail.Export
                                 catch { }
 
                                 TopoRailObject topoRailObject = new TopoRailObject(alignment);
-                                topoRailObject.AddKilometerAlignmentEntities(CivilAlignment.SortEntities(alignment.Entities));
+                                topoRailObject.AddKilometerAlignmentEntities(TITNYLConverter.CivilHelper.AlignmentHelper.GetSortedEntities(alignment.Entities));
                                 List<AlignmentSubEntity> subentities = alignment.GetSubEntities().ToList();
                                 topoRailObject.AddKilometerAlignmentSubEntities(subentities);
                                 // Station equations are added before sorting so they take their

@@ -13,34 +13,8 @@ namespace Toporail.Properties {
   // class via a tool like ResGen or Visual Studio.
   // To add or remove a member, edit your .ResX file then rerun ResGen
   // with the /str option, or rebuild your VS project.
-  [GeneratedCode("System.Resources.Tools.StronglyTypedResourceBuilder", "17.0.0.0")]
-  [DebuggerNonUserCode()]
-  [CompilerGenerated()]
-  internal class Resources {
-    private static ResourceManager resourceMan;
-
-    private static CultureInfo resourceCulture;
-
-    [EditorBrowsable(EditorBrowsableState.Advanced)]
-    internal static ResourceManager ResourceManager {
-      get {
-        if ((resourceMan == null)) {
-          ResourceManager temp = new ResourceManager("C3D.Toporail.Properties.Resources", typeof(Resources).Assembly);
-          resourceMan = temp;
-        }
-        return resourceMan;
-      }
-    }
-
-    [EditorBrowsable(EditorBrowsableState.Advanced)]
-    internal static CultureInfo Culture {
-      get {
-        return resourceCulture;
-      }
-      set {
-        resourceCulture = value;
-      }
-    }
+  // The rest of the class, with its resource manager and attributes, is in Resources.2.cs.
+  public partial class Resources {
 
     /// <summary>
     ///   Sucht eine lokalisierte Zeichenfolge, die Import ähnelt.
@@ -66,24 +40,6 @@ namespace Toporail.Properties {
     internal static string Import {
       get {
         return ResourceManager.GetString("Import", resourceCulture);
-      }
-    }
-
-    /// <summary>
-    ///   Sucht eine lokalisierte Zeichenfolge, die Import Toporail .xtr format ähnelt.
-    /// </summary>
-    internal static string ImportMessage {
-      get {
-        return ResourceManager.GetString("ImportMessage", resourceCulture);
-      }
-    }
-
-    /// <summary>
-    ///   Sucht eine lokalisierte Zeichenfolge, die Import Toporail Settings ähnelt.
-    /// </summary>
-    internal static string ImportToolTip {
-      get {
-        return ResourceManager.GetString("ImportToolTip", resourceCulture);
       }
     }
 
