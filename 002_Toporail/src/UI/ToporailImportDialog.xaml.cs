@@ -197,8 +197,8 @@ namespace Toporail.UI
 var item = new CollectionView(CivilHelper.GetAlignmentlabelSetNames(_doc));
             changeTypSettings.Items = item;
             changeTypSettings.SelectedTyp = Settings1.Default.SelectedAlignmentLabelstyle;
-            changeTypSettings.Header = Toporail.Properties.Resources.SelectAlignmentStyle;
-            changeTypSettings.ToolTip = Toporail.Properties.Resources.ChangeAlignmentStyle;
+            changeTypSettings.Header = Toporail.Properties.Resources.SelectAlignmentLabelStyle;
+            changeTypSettings.ToolTip = Toporail.Properties.Resources.ChangeAlignmentLabelStyle;
 
 
             var typeDialog = new TypeDialog(changeTypSettings);
@@ -458,8 +458,8 @@ var item = new CollectionView(CivilHelper.GetAlignmentStyleNames(_doc));
 var item = new CollectionView(CivilHelper.GetAlignmentlabelSetNames(_doc));
             changeTypSettings.Items = item;
             changeTypSettings.SelectedTyp = Settings1.Default.SelectedkilometerAlignmentLabelstyle;
-            changeTypSettings.Header = Toporail.Properties.Resources.SelectAlignmentStyle;
-            changeTypSettings.ToolTip = Toporail.Properties.Resources.ChangeAlignmentStyle;
+            changeTypSettings.Header = Toporail.Properties.Resources.SelectAlignmentLabelStyle;
+            changeTypSettings.ToolTip = Toporail.Properties.Resources.ChangeAlignmentLabelStyle;
 
 
             var typeDialog = new TypeDialog(changeTypSettings);
