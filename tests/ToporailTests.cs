@@ -192,6 +192,24 @@ namespace AddinTests
         }
 
         [Fact]
+        public void ExportWritesACompoundEntityOnceThroughItsSubEntitiesInStationOrder()
+        {
+            Import("N\t/\t\t\t", "A\tGroup", "L\t0\t100\t0\t0\t0\t100\t0\t0", "L\t150\t100\t50\t150\t50\t250\t0\t0", "");
+            TransactionHelper.Wrap(ta =>
+            {
+                var alignment = Alignment(ta, "Group");
+                var lines = alignment.Entities.Select(e => e.EntityId).ToList();
+                alignment.Entities.AddFreeSSBetweenTangents(lines[0], lines[1], 50, 50, SpiralParamType.AA, false, SpiralType.Clothoid);
+            });
+            var model = new ExportModel(CivilApplication.ActiveDocument) { FilePath = Path.Combine(Folder, "Out.xtr") };
+
+            ToporailExport.Execute(model);
+
+            var records = new ToporailReader(model.FilePath).AlignmentObjects.Single().AlignmentRecords;
+            Assert.Equal(new[] { ("L", 0.0), ("L", 100), ("L", 170.711) }, records.Select(r => (r.Tag, Math.Round(r.Station, 3))));
+        }
+
+        [Fact]
         public void SettingsCreateTheDefinitionsDrawingPropertiesAndClassificationOnce()
         {
             ImportStyles.Execute();
