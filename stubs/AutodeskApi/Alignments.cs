@@ -17,6 +17,8 @@ namespace Autodesk.Civil.DatabaseServices
 
     public enum CurveParamType { CurveLength }
 
+    public enum SpiralDirectionType { DirectionRight, DirectionLeft }
+
     public enum StationEquationType { Increasing, Decreasing }
 
     public class Alignment : Entity
@@ -67,6 +69,55 @@ namespace Autodesk.Civil.DatabaseServices
         }
 
         public double EndingStation => StartingStation + Entities.Curves.Sum(c => c.Length);
+
+        public RailAlignmentInfo RailAlignmentInfo => new RailAlignmentInfo(this);
+
+        /// <summary>The point at a raw station, offset to the right of the alignment.</summary>
+        public void PointLocation(double station, double offset, ref double easting, ref double northing)
+        {
+            var curve = (AlignmentCurve)Entities.EntityAtStation(station);
+            double distance = station - curve.StartStation, heading = curve.HeadingAt(distance);
+            Point2d point = curve.PointAt(distance);
+            easting = point.X + offset * Math.Cos(heading);
+            northing = point.Y - offset * Math.Sin(heading);
+        }
+
+        /// <summary>The station as the equations number it, shown as kilometres+metres to two decimals.</summary>
+        public string GetStationStringWithEquations(double rawStation)
+        {
+            if (rawStation < StartingStation - 1e-6 || rawStation > EndingStation + 1e-6)
+                throw new ArgumentException($"Station {rawStation} is off the alignment.", nameof(rawStation));
+            double station = rawStation + StationEquations.Where(e => e.RawStationBack <= rawStation).Sum(e => e.StationAhead - e.StationBack);
+            double metres = Math.Round(Math.Abs(station), 2);
+            return (station < 0 ? "-" : "") + Math.Floor(metres / 1000).ToString(System.Globalization.CultureInfo.InvariantCulture) + "+"
+                + (metres % 1000).ToString("000.00", System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>The distance from the point at a station of this alignment to the other alignment, and the station there.</summary>
+        public void DistanceToAlignment(double stationOnThisAlignment, Alignment alignment, out double distanceToAlignment, out double stationOnAlignment)
+        {
+            double x = 0, y = 0;
+            PointLocation(stationOnThisAlignment, 0, ref x, ref y);
+            var point = new Point2d(x, y);
+            Func<double, double> distanceAt = station =>
+            {
+                double e = 0, n = 0;
+                alignment.PointLocation(station, 0, ref e, ref n);
+                return point.GetDistanceTo(new Point2d(e, n));
+            };
+            const double step = 1;
+            double best = alignment.StartingStation;
+            for (double station = alignment.StartingStation; station <= alignment.EndingStation; station += step)
+                if (distanceAt(station) < distanceAt(best)) best = station;
+            double low = Math.Max(alignment.StartingStation, best - step), high = Math.Min(alignment.EndingStation, best + step);
+            for (int i = 0; i < 60; i++)
+            {
+                double a = low + (high - low) / 3, b = high - (high - low) / 3;
+                if (distanceAt(a) < distanceAt(b)) high = b; else low = a;
+            }
+            stationOnAlignment = (low + high) / 2;
+            distanceToAlignment = distanceAt(stationOnAlignment);
+        }
 
         public ObjectIdCollection GetProfileIds()
         {
@@ -139,6 +190,7 @@ namespace Autodesk.Civil.DatabaseServices
 
     public class AlignmentSubEntitySpiral : AlignmentSubEntity
     {
+        public SpiralType SpiralDefinition => SpiralType.Clothoid;
         public double RadiusIn { get; internal set; }
         public double RadiusOut { get; internal set; }
         public SpiralDirectionType Direction { get; internal set; }
@@ -200,6 +252,29 @@ namespace Autodesk.Civil.DatabaseServices
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
+    /// <summary>The applied cant along the alignment, interpolated between the critical stations of its cant curves.</summary>
+    public class RailAlignmentInfo
+    {
+        private readonly Alignment alignment;
+
+        internal RailAlignmentInfo(Alignment alignment) { this.alignment = alignment; }
+
+        public RailCANTInfo GetCantInfoAtStation(double station)
+        {
+            var stations = alignment.CANTCurves.Where(c => station >= c.StartStation - 1e-6 && station <= c.EndStation + 1e-6)
+                .SelectMany(c => c.CANTCriticalStations).OrderBy(s => s.Station).ToList();
+            if (stations.Count == 0) throw new ArgumentException($"No cant at station {station}.", nameof(station));
+            CANTCriticalStation before = stations.LastOrDefault(s => s.Station <= station) ?? stations[0], after = stations.FirstOrDefault(s => s.Station >= station) ?? stations[stations.Count - 1];
+            double share = after.Station - before.Station < 1e-9 ? 0 : (station - before.Station) / (after.Station - before.Station);
+            return new RailCANTInfo { AppliedCANT = before.AppliedCANT + share * (after.AppliedCANT - before.AppliedCANT) };
+        }
+    }
+
+    public struct RailCANTInfo
+    {
+        public double AppliedCANT { get; internal set; }
+    }
+
     public class CANTCriticalStation
     {
         public double Station { get; set; }
@@ -236,6 +311,25 @@ namespace Autodesk.Civil.DatabaseServices
 
         public double StartStation => Alignment.StartingStation + Alignment.Entities.Curves.TakeWhile(c => c != this).Sum(c => c.Length);
         public double EndStation => StartStation + Length;
+
+        /// <summary>The heading at a distance along the entity: curvature changes linearly with length.</summary>
+        internal double HeadingAt(double distance) => StartHeading + StartCurvature * distance + (EndCurvature - StartCurvature) * distance * distance / (2 * Length);
+
+        internal Point2d PointAt(double distance) => Integrate(StartPoint, HeadingAt, distance);
+
+        /// <summary>Walks the given distance from start along the headings, by Simpson's rule.</summary>
+        internal static Point2d Integrate(Point2d start, Func<double, double> headingAt, double distance)
+        {
+            const int steps = 200;
+            double x = 0, y = 0, h = distance / steps;
+            for (int i = 0; i <= steps; i++)
+            {
+                double weight = i == 0 || i == steps ? 1 : i % 2 == 1 ? 4 : 2;
+                x += weight * Math.Sin(headingAt(i * h));
+                y += weight * Math.Cos(headingAt(i * h));
+            }
+            return new Point2d(start.X + x * h / 3, start.Y + y * h / 3);
+        }
     }
 
     public class AlignmentLine : AlignmentCurve
@@ -256,6 +350,7 @@ namespace Autodesk.Civil.DatabaseServices
         public double RadiusIn { get; internal set; }
         public double RadiusOut { get; internal set; }
         public double A { get; internal set; }
+        public SpiralType SpiralDefinition => SpiralType.Clothoid;
         public SpiralDirectionType Direction { get; internal set; }
         public double StartDirection => StartHeading;
         public double EndDirection => EndHeading;
@@ -426,18 +521,10 @@ namespace Autodesk.Civil.DatabaseServices
         {
             double turn = isClockwise ? 1 : -1, k0 = turn / radiusIn, k1 = turn / radiusOut;
             Func<double, double> headingAt = s => heading + k0 * s + (k1 - k0) * s * s / (2 * length);
-            const int steps = 200;
-            double x = 0, y = 0, h = length / steps;
-            for (int i = 0; i <= steps; i++)
-            {
-                double weight = i == 0 || i == steps ? 1 : i % 2 == 1 ? 4 : 2;
-                x += weight * Math.Sin(headingAt(i * h));
-                y += weight * Math.Cos(headingAt(i * h));
-            }
             return new AlignmentSpiral
             {
                 StartPoint = start,
-                EndPoint = new Point2d(start.X + x * h / 3, start.Y + y * h / 3),
+                EndPoint = AlignmentCurve.Integrate(start, headingAt, length),
                 Length = length,
                 RadiusIn = radiusIn,
                 RadiusOut = radiusOut,

@@ -17,8 +17,6 @@ namespace Autodesk.Civil
     /// <summary>Named as the add-ins call it: AA is the spiral's A value.</summary>
     public enum SpiralParamType { AA, Length }
 
-    public enum SpiralDirectionType { DirectionLeft, DirectionRight }
-
     public enum StyleConflictResolverType { Override, Ignore, Rename }
 
     public enum CantPivotMethodType { LowSideRail = 3074, HighSideRail = 3075, CenterBaseline = 3079 }
@@ -157,7 +155,8 @@ namespace Autodesk.Civil.DatabaseServices
     /// <summary>The Civil event log, kept in memory.</summary>
     public class Event
     {
-        public enum Type { Information, Warning, Error, ErrorMessage }
+        /// <summary>Each level under every name the add-ins call it by.</summary>
+        public enum Type { Information, Warning, Error, ErrorMessage, WARNING, INFO }
 
         public static List<string> Entries { get; } = new List<string>();
 

@@ -10,6 +10,8 @@ namespace Autodesk.AutoCAD.Geometry
         public double X { get; }
         public double Y { get; }
         public double GetDistanceTo(Point2d point) => Math.Sqrt((X - point.X) * (X - point.X) + (Y - point.Y) * (Y - point.Y));
+        public Vector2d GetVectorTo(Point2d point) => new Vector2d(point.X - X, point.Y - Y);
+        public static Point2d operator +(Point2d p, Vector2d v) => new Point2d(p.X + v.X, p.Y + v.Y);
         public bool Equals(Point2d other) => X == other.X && Y == other.Y;
         public override bool Equals(object obj) => obj is Point2d other && Equals(other);
         public override int GetHashCode() => HashCode.Combine(X, Y);
@@ -32,7 +34,18 @@ namespace Autodesk.AutoCAD.Geometry
         public static bool operator !=(Point3d a, Point3d b) => !a.Equals(b);
         public static Point3d operator +(Point3d p, Vector3d v) => new Point3d(p.X + v.X, p.Y + v.Y, p.Z + v.Z);
         public static Vector3d operator -(Point3d a, Point3d b) => new Vector3d(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
+        public Point3d Add(Vector3d vector) => this + vector;
+        public double DistanceTo(Point3d point) => Math.Sqrt((X - point.X) * (X - point.X) + (Y - point.Y) * (Y - point.Y) + (Z - point.Z) * (Z - point.Z));
         public override string ToString() => $"({X},{Y},{Z})";
+    }
+
+    public struct Vector2d
+    {
+        public Vector2d(double x, double y) { X = x; Y = y; }
+        public double X { get; }
+        public double Y { get; }
+        public Vector2d GetNormal() => new Vector2d(X / Math.Sqrt(X * X + Y * Y), Y / Math.Sqrt(X * X + Y * Y));
+        public static Vector2d operator *(Vector2d v, double factor) => new Vector2d(v.X * factor, v.Y * factor);
     }
 
     public struct Vector3d

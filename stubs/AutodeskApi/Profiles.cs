@@ -4,23 +4,45 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
 
 namespace Autodesk.Civil.DatabaseServices
 {
     /// <summary>Named as the add-ins call it: Curve marks a PVI with a vertical curve.</summary>
     public enum ProfilePVIType { Tangent, Curve }
 
+    /// <summary>Named as the add-ins call it: a convex curve is a crest, a concave one a sag.</summary>
+    public enum ProfileCurveType { ConvexParabolaCurve, ConcaveParabolaCurve }
+
     public class Profile : Entity
     {
         private Profile(Alignment alignment)
         {
+            AlignmentId = alignment.ObjectId;
             PVIs = new ProfilePVICollection(alignment);
             Entities = new ProfileEntityCollection(PVIs);
         }
 
         public string Name { get; set; }
+        public ObjectId AlignmentId { get; }
         public ProfilePVICollection PVIs { get; }
         public ProfileEntityCollection Entities { get; }
+        public double StartingStation => PVIs.First().RawStation;
+        public double EndingStation => PVIs.Last().RawStation;
+
+        /// <summary>The elevation on the tangents, or on a vertical curve as a parabola through its ends.</summary>
+        public double ElevationAt(double station)
+        {
+            foreach (var entity in Entities.Where(e => station >= e.StartStation - 1e-6 && station <= e.EndStation + 1e-6))
+            {
+                if (entity is ProfileTangent tangent)
+                    return tangent.StartElevation + (tangent.EndElevation - tangent.StartElevation) * (station - tangent.StartStation) / (tangent.EndStation - tangent.StartStation);
+                var curve = (ProfileCircular)entity;
+                double along = station - curve.StartStation, sign = curve.CurveType == ProfileCurveType.ConcaveParabolaCurve ? 1 : -1;
+                return curve.StartElevation + curve.GradeIn * along + sign * along * along / (2 * curve.Radius);
+            }
+            throw new ArgumentException($"Station {station} is off the profile.", nameof(station));
+        }
 
         /// <summary>An empty layout profile on the alignment, kept in model space.</summary>
         public static ObjectId CreateByLayout(string profileName, ObjectId alignmentId, ObjectId layerId, ObjectId styleId, ObjectId labelSetId)
@@ -59,6 +81,9 @@ namespace Autodesk.Civil.DatabaseServices
             return pvi;
         }
 
+        public int Count => items.Count;
+        public ProfilePVI this[int index] => items[index];
+
         /// <summary>The PVI nearest to the given station and elevation.</summary>
         public ProfilePVI GetPVIAt(double station, double elevation) =>
             items.OrderBy(p => Math.Pow(p.RawStation - station, 2) + Math.Pow(p.Elevation - elevation, 2)).First();
@@ -69,8 +94,8 @@ namespace Autodesk.Civil.DatabaseServices
 
     public class ProfileEntity
     {
-        public double StartStation { get; internal set; }
-        public double EndStation { get; internal set; }
+        public virtual double StartStation { get; internal set; }
+        public virtual double EndStation { get; internal set; }
     }
 
     public class ProfileTangent : ProfileEntity
@@ -79,12 +104,29 @@ namespace Autodesk.Civil.DatabaseServices
         public double EndElevation { get; internal set; }
     }
 
-    /// <summary>A vertical curve on its PVI; its ends are where it meets the two grades.</summary>
+    /// <summary>A vertical curve on its PVI; its ends are where it meets the grades to the PVIs beside it.</summary>
     public class ProfileCircular : ProfileEntity
     {
+        internal ProfilePVI PVI { get; set; }
+        internal ProfilePVICollection PVIs { get; set; }
         public double Radius { get; internal set; }
-        public double PVIStation { get; internal set; }
-        public double PVIElevation { get; internal set; }
+        public double PVIStation => PVI.RawStation;
+        public double PVIElevation => PVI.Elevation;
+        public override double StartStation => PVIStation - Half;
+        public override double EndStation => PVIStation + Half;
+        public double StartElevation => PVIElevation - GradeIn * Half;
+        internal double EndElevation => PVIElevation + GradeOut * Half;
+        public ProfileCurveType CurveType => GradeOut < GradeIn ? ProfileCurveType.ConvexParabolaCurve : ProfileCurveType.ConcaveParabolaCurve;
+        internal double GradeIn => Grade(-1);
+        private double GradeOut => Grade(1);
+        private double Half => Radius * Math.Abs(GradeOut - GradeIn) / 2;
+
+        private double Grade(int side)
+        {
+            var points = PVIs.ToList();
+            ProfilePVI other = points[points.IndexOf(PVI) + side];
+            return (other.Elevation - PVI.Elevation) / (other.RawStation - PVI.RawStation);
+        }
     }
 
     /// <summary>The entities follow from the PVIs: tangents between them, shortened by the curves on them.</summary>
@@ -96,31 +138,36 @@ namespace Autodesk.Civil.DatabaseServices
 
         public ProfileCircular AddFreeCircularCurveByPVIAndRadius(ProfilePVI pvi, double radius)
         {
-            var curve = new ProfileCircular { Radius = radius };
+            var curve = new ProfileCircular { Radius = radius, PVI = pvi, PVIs = pvis };
             pvi.VerticalCurve = curve;
             pvi.PVIType = ProfilePVIType.Curve;
             return curve;
+        }
+
+        /// <summary>A tangent between two points: the stand-in adds a PVI at the one that has none.</summary>
+        public ProfileTangent AddFixedTangent(Point2d startPoint, Point2d endPoint)
+        {
+            foreach (var point in new[] { startPoint, endPoint }.Where(p => !pvis.Any(v => Math.Abs(v.RawStation - p.X) < 1e-6)))
+                pvis.AddPVI(point.X, point.Y);
+            return new ProfileTangent { StartStation = Math.Min(startPoint.X, endPoint.X), EndStation = Math.Max(startPoint.X, endPoint.X) };
         }
 
         public IEnumerator<ProfileEntity> GetEnumerator()
         {
             var points = pvis.ToList();
             var entities = new List<ProfileEntity>();
-            double station = points.FirstOrDefault()?.RawStation ?? 0, elevation = points.FirstOrDefault()?.Elevation ?? 0;
             for (int i = 1; i < points.Count; i++)
             {
-                ProfilePVI previous = points[i - 1], pvi = points[i];
-                double grade = (pvi.Elevation - previous.Elevation) / (pvi.RawStation - previous.RawStation), half = 0;
-                double next = i < points.Count - 1 ? (points[i + 1].Elevation - pvi.Elevation) / (points[i + 1].RawStation - pvi.RawStation) : grade;
-                if (pvi.VerticalCurve is ProfileCircular curve && i < points.Count - 1)
+                var previous = i > 1 ? points[i - 1].VerticalCurve as ProfileCircular : null;
+                var curve = i < points.Count - 1 ? points[i].VerticalCurve as ProfileCircular : null;
+                entities.Add(new ProfileTangent
                 {
-                    half = curve.Radius * Math.Abs(next - grade) / 2;
-                    (curve.PVIStation, curve.PVIElevation, curve.StartStation, curve.EndStation) = (pvi.RawStation, pvi.Elevation, pvi.RawStation - half, pvi.RawStation + half);
-                }
-                entities.Add(new ProfileTangent { StartStation = station, StartElevation = elevation, EndStation = pvi.RawStation - half, EndElevation = pvi.Elevation - grade * half });
-                if (half > 0) entities.Add(pvi.VerticalCurve);
-                station = pvi.RawStation + half;
-                elevation = pvi.Elevation + next * half;
+                    StartStation = previous?.EndStation ?? points[i - 1].RawStation,
+                    StartElevation = previous?.EndElevation ?? points[i - 1].Elevation,
+                    EndStation = curve?.StartStation ?? points[i].RawStation,
+                    EndElevation = curve?.StartElevation ?? points[i].Elevation,
+                });
+                if (curve != null) entities.Add(curve);
             }
             return entities.GetEnumerator();
         }

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using AutoCAD.Extensions.DatabaseServices;
+using AutoCAD.Extensions.SystemCE;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.Civil;
@@ -168,8 +169,8 @@ namespace Toporail.Import
                     else
                     {
                         bool clockwise = (v[8] != 0 ? v[8] : v[9]) > 0;
-                        previous = chained ? alignment.Entities.AddFloatSpiral(previous.EntityId, Radius(v[9]), v[1], clockwise, SpiralType.Clothoid)
-                            : alignment.Entities.AddFixedSpiral(previous.EntityId, start, GetPIPoint(start, v[6], end, v[7]), Radius(v[8]), Radius(v[9]), v[1], clockwise, SpiralType.Clothoid);
+                        previous = chained ? alignment.Entities.AddFloatSpiral(previous.EntityId, v[9].ToRadius(), v[1], clockwise, SpiralType.Clothoid)
+                            : alignment.Entities.AddFixedSpiral(previous.EntityId, start, GetPIPoint(start, v[6], end, v[7]), v[8].ToRadius(), v[9].ToRadius(), v[1], clockwise, SpiralType.Clothoid);
                     }
                 }
                 catch
@@ -178,8 +179,6 @@ namespace Toporail.Import
                 }
             }
         }
-
-        private static double Radius(double signedRadius) => signedRadius == 0 ? double.PositiveInfinity : Math.Abs(signedRadius);
 
         /// <summary>
         /// Where the start and end tangents meet; directions are clockwise from north.

@@ -270,10 +270,10 @@ namespace Syleto.Import.CivilHelper
                     try
                     {
                         var StartEntity = alignment.Entities.EntityAtStation(alignment.StartingStation);
-                        alignment.Entities.AddFloatingLine(400, StartEntity.EntityId);
+                        alignment.Entities.AddFloatingLine(400.0, StartEntity.EntityId);
 
                         var EndEntity = alignment.Entities.EntityAtStation(alignment.EndingStation);
-                        alignment.Entities.AddFloatingLine(EndEntity.EntityId, 400);
+                        alignment.Entities.AddFloatingLine(EndEntity.EntityId, 400.0);
                     }
                     catch { }
                 }

@@ -117,6 +117,7 @@ namespace Syleto.Import.GraHelper
 
                     Profile mainProfile = (Profile)t.GetObject(ProfileID, OpenMode.ForRead);
                     Alignment alignment = (Alignment)t.GetObject(mainProfile.AlignmentId, OpenMode.ForRead);
+                    Name = mainProfile.Name;
 
 
                     // Each equation adds two records at the same raw station and elevation. The
@@ -169,12 +170,12 @@ namespace Syleto.Import.GraHelper
                             isEndingStationAdded = true;
                         }
 
-                        else if (vertical.PVIType == ProfilePVITypeFlags.Point || vertical.PVIType == ProfilePVITypeFlags.CircularVertical)
+                        else if (vertical.PVIType == ProfilePVIType.Tangent)
                         {
                             Collection.Add(new GradientRecord(station.Value, VElevation, 0, 0, 0, VRawStation));
 
                         }
-                        else if (vertical.PVIType == ProfilePVITypeFlags.Parabolic)
+                        else if (vertical.PVIType == ProfilePVIType.Curve)
                         {
                             ProfileCircular profileCircular = (ProfileCircular)vertical.VerticalCurve;
                             double r = profileCircular.CurveType == ProfileCurveType.ConvexParabolaCurve ? -profileCircular.Radius : profileCircular.Radius;
@@ -207,8 +208,39 @@ namespace Syleto.Import.GraHelper
 
 
         #endregion
+        #region Methods
 
+        /// <summary>
+        /// Writes the records, header included, as the file reader reads them, to Name.GRA in the
+        /// folder. A failure is logged, not thrown.
+        /// </summary>
+        public void WriteFile(string OutPutPath)
+        {
+            if (Collection.Count == 0)
+                return;
 
+            string filePath = Path.Combine(OutPutPath, Name + ".GRA");
+            try
+            {
+                using (BinaryWriter writer = new BinaryWriter(File.Create(filePath)))
+                {
+                    foreach (GradientRecord gradientrecord in Collection)
+                    {
+                        writer.Write(gradientrecord.chainage);
+                        writer.Write(gradientrecord.height);
+                        writer.Write(gradientrecord.radius);
+                        writer.Write(gradientrecord.tangentAngle);
+                        writer.Write(gradientrecord.pointIndex);
+                    }
+                }
+                Event.Log(Event.Type.Information, "TRA/GRA Exporter", $"GRA file successfully written to: {filePath}");
+            }
+            catch (System.Exception ex)
+            {
+                Event.Log(Event.Type.Error, "TRA/GRA Exporter", "Error writing GRA file: " + ex.Message);
+            }
+        }
 
+        #endregion
     }
 }

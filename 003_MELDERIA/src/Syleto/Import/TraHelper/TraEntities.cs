@@ -94,7 +94,7 @@ namespace Syleto.Import.TraHelper
                 {
                     Alignment mainAlignment = (Alignment)t.GetObject(alignmentID, OpenMode.ForRead);
                     Name = mainAlignment.Name;
-                    List<AlignmentCurve> curves = Syleto.Import.CivilHelper.AlignmentHelper.GetSortedEntities(mainAlignment.Entities);
+                    List<AlignmentCurve> curves = TITNYLConverter.CivilHelper.AlignmentHelper.GetSortedEntities(mainAlignment.Entities);
 
                     List<AlignmentSubEntity> subEntities = mainAlignment.GetSubEntities().ToList();
                     // Each station equation becomes an id 6 record at its raw back station. Its
@@ -261,6 +261,45 @@ namespace Syleto.Import.TraHelper
 
 
         #endregion
+        #region Methods
 
+        /// <summary>
+        /// Writes the records, header and closing record included, as the file reader reads them,
+        /// to Name.TRA in the folder. A failure is logged, not thrown.
+        /// </summary>
+        public void WriteFile(string OutPutPath)
+        {
+            if (Collection.Count == 0)
+                return;
+
+            string filePath = Path.Combine(OutPutPath, Name + ".TRA");
+            try
+            {
+                using (BinaryWriter writer = new BinaryWriter(File.Create(filePath)))
+                {
+                    foreach (TrackRecord trackrecord in Collection)
+                    {
+                        writer.Write(trackrecord.startRadius);
+                        writer.Write(trackrecord.endRadius);
+                        writer.Write(trackrecord.X);
+                        writer.Write(trackrecord.Y);
+                        writer.Write(trackrecord.tangentAngle);
+                        writer.Write(trackrecord.chainage);
+                        writer.Write(trackrecord.id);
+                        writer.Write(trackrecord.length);
+                        writer.Write(trackrecord.startCant);
+                        writer.Write(trackrecord.endCant);
+                        writer.Write(trackrecord.c);
+                    }
+                }
+                Event.Log(Event.Type.Information, "TRA/GRA Exporter", $"TRA file successfully written to: {filePath}");
+            }
+            catch (System.Exception ex)
+            {
+                Event.Log(Event.Type.Error, "TRA/GRA Exporter", "Error writing TRA file: " + ex.Message);
+            }
+        }
+
+        #endregion
     }
 }

@@ -1,0 +1,136 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using AutoCAD.Extensions.DatabaseServices;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.Civil;
+using Autodesk.Civil.DatabaseServices;
+using Syleto.Import;
+using Syleto.Import.CivilHelper;
+using Syleto.Import.GraHelper;
+using Syleto.Import.TraHelper;
+using ExportModel = TITNYLConverter.Model.ExportModel;
+using ExportableObject = TITNYLConverter.Model.ExportableObject;
+using AddhocCANTType = Toporail.Model.Import.AddhocCANTType;
+using Xunit;
+
+namespace AddinTests
+{
+    /// <summary>003: the TRA/GRA import and export, run as TRAGRAAddin runs them after the dialog's OK.</summary>
+    public class TraGraTests : Drawing
+    {
+        // Line, clothoid into a right-hand arc of radius 200, a station jump of +40 at the arc's end,
+        // line; cant in mm. Each row: start radius, end radius, X, Y, tangent angle, chainage, id, length, start cant, end cant.
+        private static readonly double[][] Tra =
+        {
+            new double[] { 0, 0, 0, 0, 0, 0, 5, 0, 0, 0 },
+            new double[] { 0, 0, 2000, 1000, 1.5707963267948966, 1000, 0, 100, 0, 0 },
+            new double[] { 0, 200, 2100, 1000, 1.5707963267948966, 1100, 2, 50, 0, 120 },
+            new double[] { 200, 200, 2149.921931493628, 997.9189906598294, 1.6957963267948966, 1150, 1, 60, 120, 120 },
+            new double[] { 0, 0, 2207.4511411652675, 981.6872038047703, 1.9957963267948966, 1210, 6, 40, 0, 0 },
+            new double[] { 0, 0, 2207.4511411652675, 981.6872038047703, 1.9957963267948966, 1250, 0, 100, 120, 0 },
+            new double[] { 0, 0, 2298.555014460671, 940.4551256304278, 1.9957963267948966, 1350, 0, 0, 0, 0 },
+        };
+
+        // Chainage, height, radius (crest negative), tangent length; the first row is the header.
+        private static readonly double[][] Gra =
+        {
+            new double[] { 3, 0, 0, 999 },
+            new double[] { 1000, 50, 0, 0 },
+            new double[] { 1100, 55, -2000, 0 },
+            new double[] { 1350, 52, 0, 0 },
+        };
+
+        private string WriteTra(double[][] records)
+        {
+            var path = Path.Combine(Folder, "T1.TRA");
+            using (var writer = new BinaryWriter(File.Create(path)))
+            {
+                foreach (var r in records)
+                {
+                    foreach (var value in r.Take(6)) writer.Write(value);
+                    writer.Write((short)r[6]);
+                    foreach (var value in r.Skip(7)) writer.Write(value);
+                    writer.Write(0f);
+                }
+            }
+            return path;
+        }
+
+        private string WriteGra(double[][] records)
+        {
+            var path = Path.Combine(Folder, "G1.GRA");
+            using (var writer = new BinaryWriter(File.Create(path)))
+            {
+                foreach (var r in records)
+                {
+                    foreach (var value in r) writer.Write(value);
+                    writer.Write(0);
+                }
+            }
+            return path;
+        }
+
+        /// <summary>Fills the model as the import dialog does when both files are picked and OK is pressed, then runs the command's steps.</summary>
+        private ObjectId Import(Action<ImportModel> choose = null)
+        {
+            var model = new ImportModel { TraData = new TraEntities(WriteTra(Tra)), GraData = new GraEntities(WriteGra(Gra)), IsTrackBased = false, CANTType = AddhocCANTType.Tangent };
+            choose?.Invoke(model);
+            var alignmentTRA = new AlignmentTRA(model);
+            ProfileHelper.CreateCivilProfileFromGra(model, alignmentTRA.civilAlignment);
+            return alignmentTRA.civilAlignment;
+        }
+
+        private static T Open<T>(ObjectId id) where T : DBObject =>
+            (T)HostApplicationServices.WorkingDatabase.TransactionManager.StartTransaction().GetObject(id, OpenMode.ForRead);
+
+        [Fact]
+        public void ImportBuildsTheAlignmentWithItsStationEquationAndCantAndTheProfileOnIt()
+        {
+            var alignment = Open<Alignment>(Import());
+
+            Assert.Equal(("T1", AlignmentType.Rail), (alignment.Name, alignment.AlignmentType));
+            Assert.Equal(new[] { typeof(AlignmentLine), typeof(AlignmentSpiral), typeof(AlignmentArc), typeof(AlignmentLine) }, alignment.Entities.Select(e => e.GetType()));
+            Assert.Equal(new[] { 1000.0, 1100, 1150, 1210 }, alignment.Entities.Cast<AlignmentCurve>().Select(c => Math.Round(c.StartStation, 3)));
+            Assert.Equal((1210.0, 1210.0, 1250.0), alignment.StationEquations.Select(e => (Math.Round(e.RawStationBack, 3), Math.Round(e.StationBack, 3), e.StationAhead)).Single());
+            Assert.Equal(new[] { (1000.0, 0.0), (1100, 0), (1150, 0.12), (1210, 0.12), (1310, 0) },
+                alignment.CANTCurves.Single().CANTCriticalStations.Select(s => (Math.Round(s.Station, 3), s.AppliedCANT)));
+
+            var profile = Open<Profile>(alignment.GetProfileIds().Single());
+            Assert.Equal("G1", profile.Name);
+            Assert.Equal(new[] { (1000.0, 50.0, 0.0), (1100, 55, 2000), (1310, 52, 0) },
+                profile.PVIs.Select(p => (Math.Round(p.RawStation, 3), p.Elevation, (p.VerticalCurve as ProfileCircular)?.Radius ?? 0)));
+        }
+
+        [Fact]
+        public void ExportWritesTheRecordsThatTheReadersReadBack()
+        {
+            var alignmentId = Import();
+            var profileId = Open<Alignment>(alignmentId).GetProfileIds().Single();
+            // ExportModel's constructor builds the tree's WPF icons; the dialog leaves these items and folder.
+            var model = (ExportModel)RuntimeHelpers.GetUninitializedObject(typeof(ExportModel));
+            var item = new ExportableObject { Name = "T1", CivilID = alignmentId, IsChecked = true };
+            item.ChildObjects.Add(new ExportableObject { Name = "G1", CivilID = profileId, IsChecked = true });
+            model.Items = new List<ExportableObject> { item };
+            model.OutPutPath = Directory.CreateDirectory(Path.Combine(Folder, "out")).FullName;
+
+            Exporter.Execute(model);
+
+            var tra = new TraEntities(alignmentId).Collection;
+            var readTra = new TraEntities(Path.Combine(model.OutPutPath, "T1.TRA")).Collection;
+            Func<TrackRecord, object> traFields = r => (r.startRadius, r.endRadius, r.X, r.Y, r.tangentAngle, r.chainage, r.id, r.length, r.startCant, r.endCant);
+            Assert.Equal(tra.Select(traFields), readTra.Select(traFields));
+            Assert.Equal(new short[] { 5, 0, 2, 1, 6, 0, 0 }, readTra.Select(r => r.id));
+            Assert.Equal(new[] { 1000.0, 1100, 1150, 1210, 1250, 1350 }, readTra.Skip(1).Select(r => Math.Round(r.chainage, 2)));
+
+            var gra = new GraEntities(profileId).Collection;
+            var readGra = new GraEntities(Path.Combine(model.OutPutPath, "G1.GRA")).Collection;
+            Func<GradientRecord, object> graFields = r => (r.chainage, r.height, r.radius, r.tangentAngle, r.pointIndex);
+            Assert.Equal(gra.Select(graFields), readGra.Select(graFields));
+            Assert.Equal(new[] { (1210.0, 1000), (1250, 0), (1000, 0), (1100, 0), (1350, 0) }.OrderBy(r => r.Item1), readGra.Skip(1).Select(r => (Math.Round(r.chainage, 2), r.pointIndex)).OrderBy(r => r.Item1));
+            Assert.Equal(-2000, readGra.Single(r => r.radius != 0).radius);
+        }
+    }
+}
