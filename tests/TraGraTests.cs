@@ -5,6 +5,8 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using AutoCAD.Extensions.DatabaseServices;
 using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
+using Autodesk.Civil.ApplicationServices;
 using Autodesk.Civil;
 using Autodesk.Civil.DatabaseServices;
 using Syleto.Import;
@@ -74,9 +76,9 @@ namespace AddinTests
         }
 
         /// <summary>Fills the model as the import dialog does when both files are picked and OK is pressed, then runs the command's steps.</summary>
-        private ObjectId Import(Action<ImportModel> choose = null)
+        private ObjectId Import(double[][] gra = null, Action<ImportModel> choose = null)
         {
-            var model = new ImportModel { TraData = new TraEntities(WriteTra(Tra)), GraData = new GraEntities(WriteGra(Gra)), IsTrackBased = false, CANTType = AddhocCANTType.Tangent };
+            var model = new ImportModel { TraData = new TraEntities(WriteTra(Tra)), GraData = new GraEntities(WriteGra(gra ?? Gra)), IsTrackBased = false, CANTType = AddhocCANTType.Tangent };
             choose?.Invoke(model);
             var alignmentTRA = new AlignmentTRA(model);
             ProfileHelper.CreateCivilProfileFromGra(model, alignmentTRA.civilAlignment);
@@ -131,6 +133,53 @@ namespace AddinTests
             Assert.Equal(gra.Select(graFields), readGra.Select(graFields));
             Assert.Equal(new[] { (1210.0, 1000), (1250, 0), (1000, 0), (1100, 0), (1350, 0) }.OrderBy(r => r.Item1), readGra.Skip(1).Select(r => (Math.Round(r.chainage, 2), r.pointIndex)).OrderBy(r => r.Item1));
             Assert.Equal(-2000, readGra.Single(r => r.radius != 0).radius);
+        }
+
+        [Theory]
+        [InlineData(false, 1000, 1010, 1100)]
+        [InlineData(true, 5050, 5060, 5150)]
+        public void GradientChainagesAreStationsOfTheReferenceAlignment(bool stationsFromReference, double start, double first, double second)
+        {
+            // The reference runs 10 m beside the first line, stationed 5000 at x = 1950.
+            var referenceId = ObjectId.Null;
+            TransactionHelper.Wrap(ta =>
+            {
+                referenceId = Alignment.Create(CivilApplication.ActiveDocument, "Reference", ObjectId.Null, ObjectId.Null, ObjectId.Null, ObjectId.Null, AlignmentType.Rail);
+                var reference = (Alignment)ta.GetObject(referenceId, OpenMode.ForWrite);
+                reference.Entities.AddFixedLine(new Point3d(1950, 1010, 0), new Point3d(2350, 1010, 0));
+                reference.ReferencePointStation = 5000;
+            });
+
+            var alignment = Open<Alignment>(Import(new[] { new double[] { 2, 0, 0, 999 }, new double[] { 5060, 50, 0, 0 }, new double[] { 5150, 52, 0, 0 } }, model =>
+            {
+                model.ReferenceAlignment = referenceId;
+                model.IsTrackBased = true;
+                model.UseStationFromReferencedAlignment = stationsFromReference;
+            }));
+
+            Assert.Equal(start, Math.Round(alignment.StartingStation, 3));
+            Assert.Equal(stationsFromReference ? 0 : 1, alignment.StationEquations.Count);
+            Assert.Equal(new[] { first, second }, Open<Profile>(alignment.GetProfileIds().Single()).PVIs.Select(p => Math.Round(p.RawStation, 3)));
+        }
+
+        [Fact]
+        public void RawStationsSubtractTheJumpsPassed()
+        {
+            var alignment = Open<Alignment>(Import());
+            alignment.StationEquations.Add(1300, 1400, StationEquationType.Increasing);
+
+            Assert.Equal(new[] { 1200.0, 1220, 1350 }, new[] { 1200, 1260, 1450 }.Select(s => Math.Round(ProfileHelper.GetRawStation(alignment, s), 3)));
+        }
+
+        [Fact]
+        public void CurveEndsLieATangentLengthFromThePviAndASagittaOffIt()
+        {
+            var pvc = ProfileHelper.GetPVC_Circular(100, 50, 20, 1000);
+            var pvt = ProfileHelper.GetPVT_Circular(100, 50, 20, -1000);
+
+            Assert.Equal((80, 49.8), (pvc.PVC_Sta, Math.Round(pvc.PVC_Elev, 3)));
+            Assert.Equal((120, 50.2), (pvt.PVT_Sta, Math.Round(pvt.PVT_Elev, 3)));
+            Assert.Equal((75.0, 50.0), ProfileHelper.ExtendPVCWithVector(100, 50, 80, 50, 5));
         }
     }
 }
