@@ -40,9 +40,9 @@ namespace AddinTests
             "U\t1150\t120",
             "U\t1210\t120",
             "",
-            "P\tMAST\t1\t2000\t1010\t51",
-            "P\tMAST\t2\t2050\t1010\t52",
-            "P\tKM\t3\t2000\t990\t50",
+            "P\tMAST\t4711\t2000\t1010\t51",
+            "P\tMAST\t9001\t2050\t1010\t52",
+            "P\tKM\t4712\t2000\t990\t50",
             "",
             "@KILB\t12\tAxis 1",
             "A\tKm 12",
@@ -101,7 +101,7 @@ namespace AddinTests
             Assert.Null(KilometerAlignmentExtendedData.IsKilometerAlignment(ta, track.ObjectId));
 
             var points = CivilApplication.ActiveDocument.CogoPoints.Select(id => (CogoPoint)ta.GetObject(id, OpenMode.ForRead));
-            Assert.Equal(new[] { ("MAST", 2000.0, 1010.0, 51.0), ("MAST", 2050, 1010, 52), ("KM", 2000, 990, 50) }, points.Select(p => (p.RawDescription, p.Easting, p.Northing, p.Elevation)));
+            Assert.Equal(new[] { (4711u, "MAST", 2000.0, 1010.0, 51.0), (9001u, "MAST", 2050, 1010, 52), (4712u, "KM", 2000, 990, 50) }, points.Select(p => (p.PointNumber, p.RawDescription, p.Easting, p.Northing, p.Elevation)));
         }
 
         [Fact]
@@ -125,7 +125,7 @@ namespace AddinTests
             var track = read.AlignmentObjects.Single();
             Assert.Equal(("Line 1", "Double track", 2, "night work", 3, "1435"), (track.ProjectInfo.Name, track.ProjectInfo.Description, track.PhaseConstruction.Number, track.PhaseConstruction.Comment, track.PhaseDemolition.Number, track.Guage));
             Assert.Equal((12, "Axis 1"), (read.KilometerAlignmentObjects.Single().KilometerValues.Kline, read.KilometerAlignmentObjects.Single().KilometerValues.Kaxis));
-            Assert.Equal(new[] { ("MAST", 2), ("KM", 1) }, read.PointObjects.Select(p => (p.PointCode, p.Points.Count)));
+            Assert.Equal(new[] { ("MAST", 4711u), ("MAST", 9001u), ("KM", 4712u) }, read.PointObjects.SelectMany(p => p.Points.Select(t => (p.PointCode, t.Number))));
         }
 
         private static void AssertRecords(System.Collections.Generic.List<TopoRailRecord> expected, System.Collections.Generic.List<TopoRailRecord> actual)
@@ -170,6 +170,7 @@ namespace AddinTests
         [InlineData("@KILB\t1\tA\nL\t1000\tten", 2)]
         [InlineData("@KILB\t1\tA\nX\t1000", 2)]
         [InlineData("L\t1000", 1)]
+        [InlineData("P\tKM\t1\t2601300,125\t1200000\t500", 1)]
         public void ReaderNamesTheLineItCannotRead(string file, int line)
         {
             var error = Assert.Throws<FormatException>(() => Read(file.Split('\n')));
@@ -177,9 +178,9 @@ namespace AddinTests
         }
 
         [Fact]
-        public void ExportWritesAnAlignmentWithoutProfileAndSkipsAnEmptyOne()
+        public void ExportWritesAnAlignmentWithoutProfileOrDemolitionPhaseAndSkipsAnEmptyOne()
         {
-            Import("N\t/\t\t\t", "A\tBare", "L\t0\t100\t0\t0\t0\t100\t0\t0", "");
+            Import("@PROJ\tLine 1\t\t", "@PHAS\t2\tBuild\t", "N\t2/\tLine 1\t\t", "A\tBare", "L\t0\t100\t0\t0\t0\t100\t0\t0", "");
             TransactionHelper.Wrap(ta => Autodesk.Civil.DatabaseServices.Alignment.Create(CivilApplication.ActiveDocument, "Empty", ObjectId.Null, ObjectId.Null, ObjectId.Null, ObjectId.Null, AlignmentType.Rail));
             var model = new ExportModel(CivilApplication.ActiveDocument) { FilePath = Path.Combine(Folder, "Out.xtr") };
 
@@ -189,6 +190,20 @@ namespace AddinTests
             Assert.Equal(new[] { "Bare" }, read.AlignmentObjects.Select(a => a.Name));
             Assert.Empty(read.AlignmentObjects.Single().ProfileRecords);
             Assert.Equal(new[] { "L" }, read.AlignmentObjects.Single().AlignmentRecords.Select(r => r.Tag));
+            Assert.Equal((2, null), (read.AlignmentObjects.Single().PhaseConstruction.Number, read.AlignmentObjects.Single().PhaseDemolition));
+            Assert.Equal(new[] { 2 }, read.AlignmentObjects.Single().ProjectInfo.Phases.Select(p => p.Number));
+        }
+
+        [Fact]
+        public void ImportLeavesTheHostsNumberToAPointWhoseNumberTheDrawingHoldsAndLogsBoth()
+        {
+            Import("P\tMAST\t7\t0\t0\t0");
+            Event.Entries.Clear();
+            Import("P\tKM\t7\t10\t0\t0");
+
+            var ta = Open();
+            Assert.Equal(new[] { (7u, "MAST"), (8u, "KM") }, CivilApplication.ActiveDocument.CogoPoints.Select(id => (CogoPoint)ta.GetObject(id, OpenMode.ForRead)).Select(p => (p.PointNumber, p.RawDescription)));
+            Assert.Contains(Event.Entries, e => e.StartsWith("Warning") && e.Contains(" 7 ") && e.Contains(" 8."));
         }
 
         [Fact]

@@ -185,7 +185,20 @@ namespace Autodesk.Civil.DatabaseServices
     /// <summary>A COGO point in model space.</summary>
     public class CogoPoint : Entity
     {
-        public uint PointNumber { get; set; }
+        private uint pointNumber;
+
+        /// <summary>As the host does, a number that another point of the drawing holds is refused.</summary>
+        public uint PointNumber
+        {
+            get => pointNumber;
+            set
+            {
+                if (!ObjectId.IsNull && ApplicationServices.CivilDocument.GetCivilDocument(Database).CogoPoints.Any(id => id != ObjectId && ((CogoPoint)Database.GetObject(id)).PointNumber == value))
+                    throw new ArgumentException($"Point number {value} is in use.", nameof(value));
+                pointNumber = value;
+            }
+        }
+
         public string RawDescription { get; set; }
         public double Easting { get; set; }
         public double Northing { get; set; }

@@ -14,6 +14,8 @@ namespace Autodesk.Civil.DatabaseServices
     /// <summary>Named as the add-ins call it: a convex curve is a crest, a concave one a sag.</summary>
     public enum ProfileCurveType { ConvexParabolaCurve, ConcaveParabolaCurve }
 
+    public enum ProfileType { EG, FG }
+
     public class Profile : Entity
     {
         private Profile(Alignment alignment)
@@ -24,6 +26,7 @@ namespace Autodesk.Civil.DatabaseServices
         }
 
         public string Name { get; set; }
+        public ProfileType ProfileType { get; private set; }
         public ObjectId AlignmentId { get; }
         public ProfilePVICollection PVIs { get; }
         public ProfileEntityCollection Entities { get; }
@@ -50,7 +53,7 @@ namespace Autodesk.Civil.DatabaseServices
             var database = alignmentId.Database ?? throw new ArgumentException("No alignment given.", nameof(alignmentId));
             var alignment = (Alignment)database.GetObject(alignmentId);
             var modelSpace = (BlockTableRecord)database.GetObject(((BlockTable)database.GetObject(database.BlockTableId))[BlockTableRecord.ModelSpace]);
-            var id = modelSpace.AppendEntity(new Profile(alignment) { Name = profileName });
+            var id = modelSpace.AppendEntity(new Profile(alignment) { Name = profileName, ProfileType = ProfileType.FG });
             alignment.ProfileIds.Add(id);
             return id;
         }

@@ -102,7 +102,8 @@ namespace Toporail.Import
         }
 
         /// <summary>
-        /// Creates the ticked groups' points with their code, style and label style.
+        /// Creates the ticked groups' points with their code, style and label style, numbered as in
+        /// the file; a point whose number the drawing already holds keeps the one the host gave it.
         /// </summary>
         public static void CreateCivilObject(List<TopoPointObject> pointObjects)
         {
@@ -116,6 +117,14 @@ namespace Toporail.Import
                         var cogoPoint = (CogoPoint)ta.GetObject(doc.CogoPoints.Add(new Point3d(point.Easting, point.Northing, point.Elevation), point.Code, true), OpenMode.ForWrite);
                         cogoPoint.StyleId = CivilHelper.GetStyleId(doc.Styles.PointStyles, pointObject.PointStyle);
                         cogoPoint.LabelStyleId = CivilHelper.GetStyleId(doc.Styles.LabelStyles.PointLabelStyles.LabelStyles, pointObject.LabelStyle);
+                        try
+                        {
+                            cogoPoint.PointNumber = point.Number;
+                        }
+                        catch
+                        {
+                            Event.Log(Event.Type.Warning, "Toporail Import", $"Toporail Import found point number {point.Number} taken in the drawing; the point was imported as number {cogoPoint.PointNumber}.");
+                        }
                     }
                 }
             });

@@ -88,12 +88,14 @@ namespace Toporail.Import
         public List<TopoPointObject> PointObjects { get; } = new List<TopoPointObject>();
 
         /// <summary>
-        /// The project's phase of that number; an empty number is no phase.
+        /// The project's phase of that number; an empty number or 0, as the export writes a missing
+        /// phase, is no phase.
         /// </summary>
         private static Phase GetPhase(ProjectInfo project, string number)
         {
             if (string.IsNullOrEmpty(number)) return null;
             int value = int.Parse(number, CultureInfo.InvariantCulture);
+            if (value == 0) return null;
             return project.Phases.FirstOrDefault(p => p.Number == value) ?? new Phase { Number = value };
         }
     }

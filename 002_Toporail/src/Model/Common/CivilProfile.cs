@@ -11,7 +11,7 @@ namespace Toporail.Model.Common
         /// A layout profile, or none at all: an alignment without a profile is written without one.
         /// </summary>
         public static bool IsAllowedProfile(ObjectId profileId, Transaction ta) =>
-            profileId.IsNull || ta.GetObject(profileId, OpenMode.ForRead) is Profile;
+            profileId.IsNull || ta.GetObject(profileId, OpenMode.ForRead) is Profile { ProfileType: ProfileType.FG };
 
         public static List<ProfileEntity> SortEntities(ProfileEntityCollection entities) => entities.OrderBy(e => e.StartStation).ToList();
     }

@@ -20,7 +20,7 @@ namespace Toporail.Model.Common
 
         /// <summary>
         /// The projects named in the alignments' "ToporailAlignment" sets, each with the phases its
-        /// alignments name, once per number.
+        /// alignments name, once per number; phase 0 is a missing phase and is not listed.
         /// </summary>
         public static List<ProjectInfo> GetAllProjectInforFromDrawing()
         {
@@ -36,7 +36,7 @@ namespace Toporail.Model.Common
             return infos.Where(i => !string.IsNullOrEmpty(i.ProjectName)).GroupBy(i => i.ProjectName).Select(g =>
             {
                 var project = new ProjectInfo { Name = g.Key, Description = g.First().ProjectDescription, Creator = g.First().Projectcreator };
-                project.Phases.AddRange(g.SelectMany(i => new[] { i.PhaseConstruction, i.PhaseDemolition }).GroupBy(p => p.Number).Select(p => p.First()));
+                project.Phases.AddRange(g.SelectMany(i => new[] { i.PhaseConstruction, i.PhaseDemolition }).Where(p => p.Number != 0).GroupBy(p => p.Number).Select(p => p.First()));
                 return project;
             }).ToList();
         }

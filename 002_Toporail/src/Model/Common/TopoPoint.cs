@@ -13,9 +13,9 @@ namespace Toporail.Model.Common
         {
             Code = elements[1];
             Number = uint.Parse(elements[2], CultureInfo.InvariantCulture);
-            Easting = double.Parse(elements[3], CultureInfo.InvariantCulture);
-            Northing = double.Parse(elements[4], CultureInfo.InvariantCulture);
-            Elevation = double.Parse(elements[5], CultureInfo.InvariantCulture);
+            Easting = double.Parse(elements[3], NumberStyles.Float, CultureInfo.InvariantCulture);
+            Northing = double.Parse(elements[4], NumberStyles.Float, CultureInfo.InvariantCulture);
+            Elevation = double.Parse(elements[5], NumberStyles.Float, CultureInfo.InvariantCulture);
         }
 
         public TopoPoint(CogoPoint point)

@@ -14,7 +14,8 @@ namespace Toporail.Model.Export
 {
     /// <summary>
     /// View model of the export dialog. Alignments that carry kilometre values are listed apart
-    /// from the others; every row starts ticked, and the file is named after the drawing.
+    /// from the others, each with its first layout profile; every row starts ticked, and the file
+    /// is named after the drawing.
     /// </summary>
     public class ExportModel : INotifyPropertyChanged
     {
@@ -31,7 +32,7 @@ namespace Toporail.Model.Export
                 foreach (ObjectId id in db.GetAllObjectIdsOfType<Alignment>().Select(id => (ObjectId)id))
                 {
                     Alignment alignment = (Alignment)ta.GetObject(id, OpenMode.ForRead);
-                    var row = new ExportableAlignment { Name = alignment.Name, ObjectID = id, ProfileID = alignment.GetProfileIds().Cast<ObjectId>().FirstOrDefault(), IsChecked = true };
+                    var row = new ExportableAlignment { Name = alignment.Name, ObjectID = id, ProfileID = alignment.GetProfileIds().Cast<ObjectId>().FirstOrDefault(p => ((Profile)ta.GetObject(p, OpenMode.ForRead)).ProfileType == ProfileType.FG), IsChecked = true };
                     (KilometerAlignmentExtendedData.IsKilometerAlignment(ta, id) is null ? alignments : kilometerAlignments).Add(row);
                 }
 

@@ -8,7 +8,7 @@ using Toporail.Model.Common;
 namespace Toporail.Model.Import
 {
     /// <summary>
-    /// View model of the import dialog. The three lists stay null until a file is read; the pivot
+    /// View model of the import dialog. The three lists are empty until a file is read; the pivot
     /// method and cant type come from the user settings and go back to them on OK.
     /// </summary>
     public class ImportModel : INotifyPropertyChanged
@@ -17,9 +17,9 @@ namespace Toporail.Model.Import
         private Visibility _isFunctionAvailable;
         private PivotMethodType _pivotMethod;
         private AddhocCANTType _cANTType;
-        private List<TopoRailObject> _alignmentObjects;
-        private List<TopoRailObject> _kilometerAlignmentObjects;
-        private List<TopoPointObject> _pointObjects;
+        private List<TopoRailObject> _alignmentObjects = new List<TopoRailObject>();
+        private List<TopoRailObject> _kilometerAlignmentObjects = new List<TopoRailObject>();
+        private List<TopoPointObject> _pointObjects = new List<TopoPointObject>();
 
         public ImportModel(CivilDocument doc, PivotMethodType pivotMethod, AddhocCANTType cantType)
         {
