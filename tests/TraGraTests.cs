@@ -76,9 +76,9 @@ namespace AddinTests
         }
 
         /// <summary>Fills the model as the import dialog does when both files are picked and OK is pressed, then runs the command's steps.</summary>
-        private ObjectId Import(double[][] gra = null, Action<ImportModel> choose = null)
+        private ObjectId Import(double[][] gra = null, Action<ImportModel> choose = null, double[][] tra = null)
         {
-            var model = new ImportModel { TraData = new TraEntities(WriteTra(Tra)), GraData = new GraEntities(WriteGra(gra ?? Gra)), IsTrackBased = false, CANTType = AddhocCANTType.Tangent };
+            var model = new ImportModel { TraData = new TraEntities(WriteTra(tra ?? Tra)), GraData = new GraEntities(WriteGra(gra ?? Gra)), IsTrackBased = false, CANTType = AddhocCANTType.Tangent };
             choose?.Invoke(model);
             var alignmentTRA = new AlignmentTRA(model);
             ProfileHelper.CreateCivilProfileFromGra(model, alignmentTRA.civilAlignment);
@@ -137,10 +137,11 @@ namespace AddinTests
 
         [Theory]
         [InlineData(false, 1000, 1010, 1100)]
-        [InlineData(true, 5050, 5060, 5150)]
+        [InlineData(true, 5091.37, 5101.37, 5191.37)]
         public void GradientChainagesAreStationsOfTheReferenceAlignment(bool stationsFromReference, double start, double first, double second)
         {
-            // The reference runs 10 m beside the first line, stationed 5000 at x = 1950.
+            // The reference runs 10 m beside the first line, stationed 5000 at x = 1950, with a jump of
+            // +41.37 at x = 1970; the gradient's chainages are its stations.
             var referenceId = ObjectId.Null;
             TransactionHelper.Wrap(ta =>
             {
@@ -148,9 +149,10 @@ namespace AddinTests
                 var reference = (Alignment)ta.GetObject(referenceId, OpenMode.ForWrite);
                 reference.Entities.AddFixedLine(new Point3d(1950, 1010, 0), new Point3d(2350, 1010, 0));
                 reference.ReferencePointStation = 5000;
+                reference.StationEquations.Add(5020, 5061.37, StationEquationType.Increasing);
             });
 
-            var alignment = Open<Alignment>(Import(new[] { new double[] { 2, 0, 0, 999 }, new double[] { 5060, 50, 0, 0 }, new double[] { 5150, 52, 0, 0 } }, model =>
+            var alignment = Open<Alignment>(Import(new[] { new double[] { 2, 0, 0, 999 }, new double[] { 5101.37, 50, 0, 0 }, new double[] { 5191.37, 52, 0, 0 } }, model =>
             {
                 model.ReferenceAlignment = referenceId;
                 model.IsTrackBased = true;
@@ -160,6 +162,24 @@ namespace AddinTests
             Assert.Equal(start, Math.Round(alignment.StartingStation, 3));
             Assert.Equal(stationsFromReference ? 0 : 1, alignment.StationEquations.Count);
             Assert.Equal(new[] { first, second }, Open<Profile>(alignment.GetProfileIds().Single()).PVIs.Select(p => Math.Round(p.RawStation, 3)));
+        }
+
+        [Fact]
+        public void ExportKeepsAJumpAheadOfTheElementThatRoundingStartsJustBeforeIt()
+        {
+            // A line north to chainage 1060.7, whose length sums to 1060.6999999999534, a jump of +40 there, a line.
+            var tra = new[]
+            {
+                new double[] { 0, 0, 0, 0, 0, 0, 3, 0, 0, 0 },
+                new double[] { 0, 0, 2600000, 1200000, 0, 1000, 0, 60.7, 0, 0 },
+                new double[] { 0, 0, 2600000, 1200060.7, 0, 1060.7, 6, 40, 0, 0 },
+                new double[] { 0, 0, 2600000, 1200060.7, 0, 1100.7, 0, 100, 0, 0 },
+                new double[] { 0, 0, 2600000, 1200160.7, 0, 1200.7, 0, 0, 0, 0 },
+            };
+            var records = new TraEntities(Import(new[] { new double[] { 2, 0, 0, 999 }, new double[] { 1000, 50, 0, 0 }, new double[] { 1200.7, 52, 0, 0 } }, tra: tra)).Collection;
+
+            Assert.Equal(new short[] { 3, 0, 6, 0, 0 }, records.Select(r => r.id));
+            Assert.Equal(new[] { 1000.0, 1060.7, 1100.7, 1200.7 }, records.Skip(1).Select(r => Math.Round(r.chainage, 2)));
         }
 
         [Fact]

@@ -82,12 +82,12 @@ namespace Autodesk.Civil.DatabaseServices
             northing = point.Y - offset * Math.Sin(heading);
         }
 
-        /// <summary>The station as the equations number it, shown as kilometres+metres to two decimals.</summary>
+        /// <summary>The station as the equations number it, one within 1e-6 counted, shown as kilometres+metres to two decimals.</summary>
         public string GetStationStringWithEquations(double rawStation)
         {
             if (rawStation < StartingStation - 1e-6 || rawStation > EndingStation + 1e-6)
                 throw new ArgumentException($"Station {rawStation} is off the alignment.", nameof(rawStation));
-            double station = rawStation + StationEquations.Where(e => e.RawStationBack <= rawStation).Sum(e => e.StationAhead - e.StationBack);
+            double station = rawStation + StationEquations.Where(e => e.RawStationBack <= rawStation + 1e-6).Sum(e => e.StationAhead - e.StationBack);
             double metres = Math.Round(Math.Abs(station), 2);
             return (station < 0 ? "-" : "") + Math.Floor(metres / 1000).ToString(System.Globalization.CultureInfo.InvariantCulture) + "+"
                 + (metres % 1000).ToString("000.00", System.Globalization.CultureInfo.InvariantCulture);

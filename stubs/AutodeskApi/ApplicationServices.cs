@@ -12,6 +12,11 @@ namespace Autodesk.AutoCAD.ApplicationServices
         public string Name { get; }
         public Database Database { get; }
         public DocumentLock LockDocument() => new DocumentLock();
+
+        /// <summary>What was sent to the command line; the stand-in runs none of it.</summary>
+        public List<string> SentToExecute { get; } = new List<string>();
+
+        public void SendStringToExecute(string command, bool activate, bool wrapUpInactiveDoc, bool echoCommand) => SentToExecute.Add(command);
     }
 
     public class DocumentLock : IDisposable

@@ -66,10 +66,11 @@ namespace Syleto.Import
         [CommandMethod("TRAGRAExport")]
         public void ExportData()
         {
-            // The selection of alignments and profiles and the folder are the TIT/NYL export's.
+            // The selection of alignments and profiles and the folder are the TIT/NYL export's,
+            // under this export's title.
             var ExportModel = new ExportModel();
 
-            if (Application.ShowModalWindow(new ExportDialog(ExportModel)).Value)
+            if (Application.ShowModalWindow(new ExportDialog(ExportModel) { Title = Properties.Resources.ExportTitle }).Value)
             {
                 Exporter.Execute(ExportModel);
             }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using AutoCAD.Extensions.ApplicationServices;
 using AutoCAD.Extensions.DatabaseServices;
@@ -12,6 +13,7 @@ using Autodesk.Civil.DatabaseServices;
 using Syleto.Import.TraHelper;
 using Toporail.Import;
 using Toporail.Model.Common;
+using Station = AutoCAD.Extensions.Civil.DatabaseServices.Station;
 
 namespace Syleto.Import.CivilHelper
 {
@@ -82,8 +84,10 @@ namespace Syleto.Import.CivilHelper
                 {
                     try
                     {
-                        alignment.DistanceToAlignment(alignment.StartingStation, (Alignment)ta.GetObject(model.ReferenceAlignment, OpenMode.ForRead), out double distance, out double station);
-                        alignment.ReferencePointStation = station;
+                        var reference = (Alignment)ta.GetObject(model.ReferenceAlignment, OpenMode.ForRead);
+                        alignment.DistanceToAlignment(alignment.StartingStation, reference, out double distance, out double station);
+                        // The reference's station as its equations number it, as the .GRA's chainages are.
+                        alignment.ReferencePointStation = Station.Parse(reference.GetStationStringWithEquations(station), CultureInfo.InvariantCulture).Value;
                         model.IsStationAddedSuccessfully = true;
                     }
                     catch
@@ -94,11 +98,11 @@ namespace Syleto.Import.CivilHelper
                 if (!model.IsStationAddedSuccessfully)
                 {
                     alignment.ReferencePointStation = elements.First().chainage;
-                    // Added in order, so each jump's station back turns raw through the ones before.
+                    // Added in order, so each jump's station back turns raw through the ones before;
+                    // stations number onward after a jump back too.
                     foreach (TrackRecord jump in records.Where(r => r.GetEntityType() == TraEntityType.StationJump))
                     {
-                        alignment.StationEquations.Add(ProfileHelper.GetRawStation(alignment, jump.chainage), jump.chainage + jump.length,
-                            jump.length >= 0 ? StationEquationType.Increasing : StationEquationType.Decreasing);
+                        alignment.StationEquations.Add(ProfileHelper.GetRawStation(alignment, jump.chainage), jump.chainage + jump.length, StationEquationType.Increasing);
                     }
                 }
 

@@ -75,6 +75,15 @@ namespace Syleto.Import.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to TRA/GRA Export.
+        /// </summary>
+        public static string ExportTitle {
+            get {
+                return ResourceManager.GetString("ExportTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Extend Profile.
         /// </summary>
         public static string ExtendProfile {

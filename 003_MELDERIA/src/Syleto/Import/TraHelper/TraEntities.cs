@@ -223,8 +223,9 @@ namespace Syleto.Import.TraHelper
                     }
 
                     // Sorting by raw station places each jump record between the elements around
-                    // it. The loop below depends on this order.
-                    Collection = Collection.OrderBy(e => e.RawStation).ToList();
+                    // it. The loop below depends on this order. Rounded, so that a jump, added
+                    // first, stays ahead of the element that starts there (the sort is stable).
+                    Collection = Collection.OrderBy(e => Math.Round(e.RawStation, 6)).ToList();
                     for (int i = 0; i <= Collection.Count() - 1; i++)
                     {
                         // A jump record takes the end direction of the record just before it. A

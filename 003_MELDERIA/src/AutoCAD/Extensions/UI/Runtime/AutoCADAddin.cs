@@ -7,6 +7,7 @@ using System.Windows.Input;
 using AutoCAD.Extensions.UI.Utilities;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.Windows;
+using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 
 namespace AutoCAD.Extensions.UI.Runtime
 {
@@ -59,7 +60,7 @@ namespace AutoCAD.Extensions.UI.Runtime
                     Size = button.Size,
                     Orientation = button.Orientation,
                     CommandParameter = command.GlobalName,
-                    CommandHandler = new MethodCommand(this, method),
+                    CommandHandler = new CommandLineCommand(),
                 });
             }
         }
@@ -69,24 +70,17 @@ namespace AutoCAD.Extensions.UI.Runtime
         }
 
         /// <summary>
-        ///     Runs a command method of the add-in when its button is pressed.
+        ///     Sends the pressed button's command (its CommandParameter) to the host's command line, so
+        ///     that it runs as a command does, with the document locked.
         /// </summary>
-        private class MethodCommand : ICommand
+        private class CommandLineCommand : ICommand
         {
-            private readonly object _target;
-            private readonly MethodInfo _method;
-
-            public MethodCommand(object target, MethodInfo method)
-            {
-                _target = target;
-                _method = method;
-            }
-
             public event EventHandler CanExecuteChanged { add { } remove { } }
 
             public bool CanExecute(object parameter) => true;
 
-            public void Execute(object parameter) => _method.Invoke(_target, null);
+            public void Execute(object parameter) =>
+                Application.DocumentManager.MdiActiveDocument.SendStringToExecute(((RibbonButton)parameter).CommandParameter + " ", true, false, true);
         }
     }
 }
