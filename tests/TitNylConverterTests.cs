@@ -33,10 +33,10 @@ namespace AddinTests
         private static readonly Type[] Kinds = { typeof(AlignmentLine), typeof(AlignmentSpiral), typeof(AlignmentArc), typeof(AlignmentSpiral), typeof(AlignmentLine) };
 
         /// <summary>Fills the model as the import dialog does when both files are picked and OK is pressed, then runs the command's steps.</summary>
-        private ObjectId Import(int segments, params string[] nylPoints)
+        private ObjectId Import(IEnumerable<(GeometryRecord Geometry, CoordinateRecord Coordinates)> segments, params string[] nylPoints)
         {
             var titPath = Path.Combine(Folder, "A1.TIT");
-            File.WriteAllLines(titPath, Segments.Take(segments).SelectMany(s => new[] { s.Geometry.ToString(TITEntities.FieldWidth), s.Coordinates.ToString(TITEntities.FieldWidth) }));
+            File.WriteAllLines(titPath, segments.SelectMany(s => new[] { s.Geometry.ToString(TITEntities.FieldWidth), s.Coordinates.ToString(TITEntities.FieldWidth) }));
             var nylPath = Path.Combine(Folder, "P1.NYL");
             File.WriteAllLines(nylPath, new[] { "", "", "", "", nylPoints.First().Split(' ')[0] + " 10.0 " + nylPoints.Last().Split(' ')[0] }.Concat(nylPoints));
 
@@ -69,7 +69,7 @@ namespace AddinTests
         [Fact]
         public void ImportBuildsTheRailAlignmentInItsFolderAndTheProfileOnIt()
         {
-            var id = Import(5, "1000.0000 50.0000 0.0000", "1180.0000 55.0000 -2000.0000", "1360.0000 52.0000 0.0000");
+            var id = Import(Segments, "1000.0000 50.0000 0.0000", "1180.0000 55.0000 -2000.0000", "1360.0000 52.0000 0.0000");
 
             var alignment = Open<Alignment>(id);
             Assert.Equal(("A1", AlignmentType.Rail), (alignment.Name, alignment.AlignmentType));
@@ -102,6 +102,8 @@ namespace AddinTests
             profile.PVIs.AddPVI(500, 10);
             profile.Entities.AddFreeCircularCurveByPVIAndRadius(profile.PVIs.AddPVI(560, 14), 1500);
             profile.PVIs.AddPVI(620, 12);
+            // A crest parabola: grades -1/60 in and -1/20 out over 30 m give a radius of 900.
+            profile.Entities.AddFreeSymmetricParabolaByPVIAndCurveLength(profile.PVIs.AddPVI(590, 13.5), 30);
 
             // ExportModel's constructor builds the tree's WPF icons; the dialog leaves these items and folder.
             var model = (ExportModel)RuntimeHelpers.GetUninitializedObject(typeof(ExportModel));
@@ -127,22 +129,32 @@ namespace AddinTests
 
             var nyl = NYLParser.Parse(File.ReadAllLines(Path.Combine(Folder, "E1 profile.NYL")), "E1 profile");
             Assert.Equal((500.0, 10.0, 620.0), (nyl.StartChainage, nyl.Reserved, nyl.EndChainage));
-            Assert.Equal(new[] { (500.0, 10.0, 0.0), (560.0, 14.0, 1500.0), (620.0, 12.0, 0.0) }, nyl.Points.Select(p => (p.Station, p.Elevation, p.Radius)));
+            Assert.Equal(new[] { (500.0, 10.0, 0.0), (560.0, 14.0, 1500.0), (590.0, 13.5, 900.0), (620.0, 12.0, 0.0) }, nyl.Points.Select(p => (p.Station, p.Elevation, p.Radius)));
         }
 
         [Fact]
         public void TrailingSpiralIsBuiltOnceAtTheEnd()
         {
-            var alignment = Open<Alignment>(Import(4, "1000.0000 50.0000 0.0000", "1200.0000 52.0000 0.0000"));
+            var alignment = Open<Alignment>(Import(Segments.Take(4), "1000.0000 50.0000 0.0000", "1200.0000 52.0000 0.0000"));
 
             Assert.Equal(Kinds.Take(4), alignment.Entities.Select(e => e.GetType()));
             AssertStations(alignment, 1000, 1100, 1150, 1210);
         }
 
         [Fact]
+        public void SpiralsThatCannotBeBuiltBetweenLinesAreNotPutAheadOfTheFirst()
+        {
+            // Three spirals in a row are not supported.
+            var alignment = Open<Alignment>(Import(new[] { Segments[0], Segments[1], Segments[3], Segments[1], Segments[4] }, "1000.0000 50.0000 0.0000", "1100.0000 52.0000 0.0000"));
+
+            Assert.Equal(new[] { typeof(AlignmentLine), typeof(AlignmentLine) }, alignment.Entities.Select(e => e.GetType()));
+            Assert.InRange(alignment.StartingStation, 999.99, 1000.01);
+        }
+
+        [Fact]
         public void ProfilePastTheAlignmentsEndsKeepsEveryPviAndTheAlignmentItsEnds()
         {
-            var alignment = Open<Alignment>(Import(5, "950.0000 48.0000 0.0000", "1180.0000 55.0000 0.0000", "1400.0000 52.0000 0.0000"));
+            var alignment = Open<Alignment>(Import(Segments, "950.0000 48.0000 0.0000", "1180.0000 55.0000 0.0000", "1400.0000 52.0000 0.0000"));
 
             Assert.Equal(new[] { 950.0, 1180.0, 1400.0 }, Open<Profile>(alignment.GetProfileIds()[0]).PVIs.Select(p => p.RawStation));
             Assert.Equal(Kinds, alignment.Entities.Select(e => e.GetType()));

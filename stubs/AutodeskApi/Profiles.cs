@@ -40,7 +40,7 @@ namespace Autodesk.Civil.DatabaseServices
             {
                 if (entity is ProfileTangent tangent)
                     return tangent.StartElevation + (tangent.EndElevation - tangent.StartElevation) * (station - tangent.StartStation) / (tangent.EndStation - tangent.StartStation);
-                var curve = (ProfileCircular)entity;
+                var curve = (ProfileVerticalCurve)entity;
                 double along = station - curve.StartStation, sign = curve.CurveType == ProfileCurveType.ConcaveParabolaCurve ? 1 : -1;
                 return curve.StartElevation + curve.GradeIn * along + sign * along * along / (2 * curve.Radius);
             }
@@ -99,16 +99,19 @@ namespace Autodesk.Civil.DatabaseServices
     {
         public virtual double StartStation { get; internal set; }
         public virtual double EndStation { get; internal set; }
+        public virtual double StartElevation { get; internal set; }
     }
 
     public class ProfileTangent : ProfileEntity
     {
-        public double StartElevation { get; internal set; }
         public double EndElevation { get; internal set; }
     }
 
-    /// <summary>A vertical curve on its PVI; its ends are where it meets the grades to the PVIs beside it.</summary>
-    public class ProfileCircular : ProfileEntity
+    /// <summary>
+    /// The stand-in's own base of both kinds of vertical curve, which have one shape here: on its PVI,
+    /// its ends where it meets the grades to the PVIs beside it, of the radius at the PVI.
+    /// </summary>
+    public abstract class ProfileVerticalCurve : ProfileEntity
     {
         internal ProfilePVI PVI { get; set; }
         internal ProfilePVICollection PVIs { get; set; }
@@ -117,11 +120,11 @@ namespace Autodesk.Civil.DatabaseServices
         public double PVIElevation => PVI.Elevation;
         public override double StartStation => PVIStation - Half;
         public override double EndStation => PVIStation + Half;
-        public double StartElevation => PVIElevation - GradeIn * Half;
+        public override double StartElevation => PVIElevation - GradeIn * Half;
         internal double EndElevation => PVIElevation + GradeOut * Half;
         public ProfileCurveType CurveType => GradeOut < GradeIn ? ProfileCurveType.ConvexParabolaCurve : ProfileCurveType.ConcaveParabolaCurve;
         internal double GradeIn => Grade(-1);
-        private double GradeOut => Grade(1);
+        internal double GradeOut => Grade(1);
         private double Half => Radius * Math.Abs(GradeOut - GradeIn) / 2;
 
         private double Grade(int side)
@@ -130,6 +133,14 @@ namespace Autodesk.Civil.DatabaseServices
             ProfilePVI other = points[points.IndexOf(PVI) + side];
             return (other.Elevation - PVI.Elevation) / (other.RawStation - PVI.RawStation);
         }
+    }
+
+    public class ProfileCircular : ProfileVerticalCurve
+    {
+    }
+
+    public class ProfileParabolaSymmetric : ProfileVerticalCurve
+    {
     }
 
     /// <summary>The entities follow from the PVIs: tangents between them, shortened by the curves on them.</summary>
@@ -142,6 +153,16 @@ namespace Autodesk.Civil.DatabaseServices
         public ProfileCircular AddFreeCircularCurveByPVIAndRadius(ProfilePVI pvi, double radius)
         {
             var curve = new ProfileCircular { Radius = radius, PVI = pvi, PVIs = pvis };
+            pvi.VerticalCurve = curve;
+            pvi.PVIType = ProfilePVIType.Curve;
+            return curve;
+        }
+
+        /// <summary>A parabola of the given length on the PVI, whose radius follows from the grades beside it.</summary>
+        public ProfileParabolaSymmetric AddFreeSymmetricParabolaByPVIAndCurveLength(ProfilePVI pvi, double curveLength)
+        {
+            var curve = new ProfileParabolaSymmetric { PVI = pvi, PVIs = pvis };
+            curve.Radius = curveLength / Math.Abs(curve.GradeOut - curve.GradeIn);
             pvi.VerticalCurve = curve;
             pvi.PVIType = ProfilePVIType.Curve;
             return curve;
@@ -161,8 +182,8 @@ namespace Autodesk.Civil.DatabaseServices
             var entities = new List<ProfileEntity>();
             for (int i = 1; i < points.Count; i++)
             {
-                var previous = i > 1 ? points[i - 1].VerticalCurve as ProfileCircular : null;
-                var curve = i < points.Count - 1 ? points[i].VerticalCurve as ProfileCircular : null;
+                var previous = i > 1 ? points[i - 1].VerticalCurve as ProfileVerticalCurve : null;
+                var curve = i < points.Count - 1 ? points[i].VerticalCurve as ProfileVerticalCurve : null;
                 entities.Add(new ProfileTangent
                 {
                     StartStation = previous?.EndStation ?? points[i - 1].RawStation,

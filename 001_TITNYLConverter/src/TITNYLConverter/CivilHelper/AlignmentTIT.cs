@@ -211,10 +211,10 @@ namespace TITNYLConverter.CivilHelper
         {
             int nextentityID = 0;
             bool first = true;
-            // Walks in reverse so that each leading spiral attaches to the spiral created just
-            // after it. The first one attaches to entity id 1. The reference point moves to each
-            // new start and ends at the earliest spiral.
-            foreach (var e in Data.Reverse<TITNYLConverter.TITHelper.TITData>())
+            // Walks the spirals ahead of the first line or arc in reverse, so that each attaches
+            // to the spiral created just after it. The first one attaches to entity id 1. The
+            // reference point moves to each new start and ends at the earliest spiral.
+            foreach (var e in Data.TakeWhile(d => d.Geometry.IsSpiral).Reverse())
             {
                 try
                 {
@@ -240,7 +240,8 @@ namespace TITNYLConverter.CivilHelper
                 }
                 catch
                 {
-
+                    Event.Log(Event.Type.Warning, "TIT Import", "TIT Import could not process the entity at station: "
+                        + e.Geometry.StartChainage);
                 }
             }
 
@@ -257,7 +258,7 @@ namespace TITNYLConverter.CivilHelper
             catch
             {
                 // A failed spiral gives null. The caller then fails on spiral.StartPoint, and its
-                // empty catch skips that entry.
+                // catch logs that entry and goes on.
                 return null;
             }
         }
@@ -340,8 +341,8 @@ namespace TITNYLConverter.CivilHelper
             // only fix the directions.
             double extensionLength = 40; 
 
-            Line line1 = new Line(FromPoint, FromPoint + direction1.MultiplyBy(extensionLength));
-            Line line2 = new Line(ToPoint, ToPoint + direction2.MultiplyBy(extensionLength));
+            using Line line1 = new Line(FromPoint, FromPoint + direction1.MultiplyBy(extensionLength));
+            using Line line2 = new Line(ToPoint, ToPoint + direction2.MultiplyBy(extensionLength));
 
             intersectionPoint = GetIntersectionPointExtended(line1, line2);
 

@@ -49,12 +49,12 @@ namespace TITNYLConverter.CivilHelper
 
                 // When the points run past the alignment's start or end station, the alignment is
                 // lengthened by 'length' at both ends so PVIs outside its range can still be
-                // added.
+                // added. If it cannot be lengthened, it stays as it is and nothing is removed below.
                 var IsExtensionRequired = nylData.IsExtensionRequiredAndOutEstimateExtension(alignment.StartingStation, alignment.EndingStation, out length);
 
                 if (IsExtensionRequired)
                 {
-                    AddFakeEntitiesInStartAndEnd(AlignmentID, length);
+                    IsExtensionRequired = AddFakeEntitiesInStartAndEnd(AlignmentID, length);
                 }
 
 
@@ -121,27 +121,40 @@ namespace TITNYLConverter.CivilHelper
             });
         }
 
-        private static void AddFakeEntitiesInStartAndEnd(ObjectId AlignmentID, double length)
+        /// <summary>
+        /// Returns whether both lines were added. On a failure it is logged, and a start line
+        /// already added is taken out again, so the alignment keeps its ends.
+        /// </summary>
+        private static bool AddFakeEntitiesInStartAndEnd(ObjectId AlignmentID, double length)
         {
+            bool added = false;
             TransactionHelper.Wrap((Transaction ta) =>
             {
                 try
                 {
                     var alignment = ta.GetObject(AlignmentID, OpenMode.ForWrite) as Alignment;
+                    AlignmentEntity fakeStart = null;
                     try
                     {
                         var entityStart = alignment.Entities.EntityAtStation(alignment.StartingStation);
 
                         // One floating line of 'length' is attached before the first entity and
                         // one after the last, so both ends grow by the same amount.
-                        alignment.Entities.AddFloatingLine(length, entityStart.EntityId);
+                        fakeStart = alignment.Entities.AddFloatingLine(length, entityStart.EntityId);
                         var entityEnd = alignment.Entities.EntityAtStation(alignment.EndingStation);
                         alignment.Entities.AddFloatingLine(entityEnd.EntityId, length);
+                        added = true;
                     }
-                    catch { }
+                    catch (Exception e)
+                    {
+                        if (fakeStart != null)
+                            alignment.Entities.Remove(fakeStart);
+                        Event.Log(Event.Type.Error, "TIT/NYL Importer", "Unable to extend the alignment for the profile: " + e.Message);
+                    }
                 }
                 catch { }
             });
+            return added;
         }
     }
 }

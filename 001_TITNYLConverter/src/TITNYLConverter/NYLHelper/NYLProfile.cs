@@ -48,9 +48,8 @@ namespace TITNYLConverter.NYLHelper
             // Get database instance of Profile object in Civil 3d ObjectId
             TransactionHelper.Wrap(ta =>
             {
-                // Any failure in here is only logged. The object then keeps its Name, or a null
-                // Name if the profile could not be opened, and whatever Points were added so far.
-                // An empty Points list makes WriteFile write nothing.
+                // Any failure in here is logged. The object then keeps its Name, or a null Name if
+                // the profile could not be opened, and no Points, so that WriteFile writes nothing.
                 try
                 {
                     // Get current profile
@@ -75,12 +74,13 @@ namespace TITNYLConverter.NYLHelper
                     // Iterate each PVI and add into the points to create NYL profile
                     foreach (var PVI in sortedPVIs)
                     {
-                        // Curve PVIs carry the radius of their vertical curve. Tangent PVIs get a
-                        // radius of 0, which NYLProfilePoint.IsCurve reads as a tangent.
+                        // Curve PVIs carry the radius of their vertical curve, circular or a
+                        // symmetric parabola. Tangent PVIs get a radius of 0, which
+                        // NYLProfilePoint.IsCurve reads as a tangent.
                         if (PVI.PVIType == CivilDb.ProfilePVIType.Curve)
                         {
-                            var pc = (ProfileCircular)(PVI.VerticalCurve);
-                            this.Points.Add(new NYLProfilePoint(PVI.RawStation, PVI.Elevation, pc.Radius));
+                            var radius = PVI.VerticalCurve is ProfileParabolaSymmetric parabola ? parabola.Radius : ((ProfileCircular)PVI.VerticalCurve).Radius;
+                            this.Points.Add(new NYLProfilePoint(PVI.RawStation, PVI.Elevation, radius));
                         }
                         else
                         {
@@ -92,6 +92,7 @@ namespace TITNYLConverter.NYLHelper
                 }
                 catch(System.Exception ex)
                 {
+                    this.Points.Clear();
                     CivilDb.Event.Log(CivilDb.Event.Type.Error, "NYL Exporter", ex.Message);
                 }
             }, false, false, false);
@@ -158,7 +159,7 @@ namespace TITNYLConverter.NYLHelper
             }
             catch (Exception e)
             {
-                CivilDb.Event.Log(CivilDb.Event.Type.Information, "NYL Writer", "Error writing NYL file: " + e.Message);
+                CivilDb.Event.Log(CivilDb.Event.Type.Error, "NYL Writer", "Error writing NYL file: " + e.Message);
             }
         }
 

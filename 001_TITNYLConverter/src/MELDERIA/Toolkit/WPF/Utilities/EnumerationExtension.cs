@@ -31,7 +31,12 @@ namespace MELDERIA.Toolkit.WPF.Utilities
             }
         }
 
-        public IEnumerable<EnumerationMember> GetEnumValues() => from object enumValue in Enum.GetValues(EnumType) select new EnumerationMember(enumValue, EnumType);
+        public IEnumerable<EnumerationMember> GetEnumValues()
+        {
+            // A nullable enum lists the members of the enum it wraps.
+            var enumType = Nullable.GetUnderlyingType(EnumType) ?? EnumType;
+            return from object enumValue in Enum.GetValues(enumType) select new EnumerationMember(enumValue, enumType);
+        }
 
         public override object ProvideValue(IServiceProvider serviceProvider) => GetEnumValues();
     }
