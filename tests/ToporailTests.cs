@@ -128,6 +128,42 @@ namespace AddinTests
             Assert.Equal(new[] { ("MAST", 4711u), ("MAST", 9001u), ("KM", 4712u) }, read.PointObjects.SelectMany(p => p.Points.Select(t => (p.PointCode, t.Number))));
         }
 
+        [Fact]
+        public void ExportWritesAParabolaAsTheVerticalCurveOfItsRadius()
+        {
+            Import("N\t/\t\t\t", "A\tLine", "L\t0\t300\t0\t0\t0\t300\t0\t0", "V\t0\t50\t0", "V\t100\t52\t0", "V\t200\t51\t0", "V\t300\t53\t0", "");
+            TransactionHelper.Wrap(ta =>
+            {
+                // A sag parabola between grades of -1 % and 2 %, 30 m long.
+                var profile = (Profile)ta.GetObject(Alignment(ta, "Line").GetProfileIds().Single(), OpenMode.ForWrite);
+                profile.Entities.AddFreeSymmetricParabolaByPVIAndCurveLength(profile.PVIs.GetPVIAt(200, 51), 30);
+            });
+            var model = new ExportModel(CivilApplication.ActiveDocument) { FilePath = Path.Combine(Folder, "Out.xtr") };
+
+            ToporailExport.Execute(model);
+
+            var records = new ToporailReader(model.FilePath).AlignmentObjects.Single().ProfileRecords;
+            Assert.Equal(new[] { (0.0, 50.0, 0.0), (100, 52, 0), (200, 51, 1000), (300, 53, 0) }, records.Select(r => (r.Station, r.Values[1], Math.Round(r.Values[2], 6))));
+        }
+
+        [Fact]
+        public void ExportLeavesOutAGroupOrKilometreAlignmentThatIsGoneAndWritesTheRest()
+        {
+            Import(Xtr);
+            var model = new ExportModel(CivilApplication.ActiveDocument) { FilePath = Path.Combine(Folder, "Out.xtr") };
+            // Since the dialog was filled, a group was removed and an alignment lost its kilometre values.
+            model.PointGroups.Insert(0, new ExportablePoints { Name = "Removed", IsChecked = true });
+            model.KilometerAlignments.Insert(0, model.Alignments.Single());
+            Event.Entries.Clear();
+
+            ToporailExport.Execute(model);
+
+            var read = new ToporailReader(model.FilePath);
+            Assert.Equal(3, read.PointObjects.Sum(p => p.Points.Count));
+            Assert.Equal(new[] { "Km 12" }, read.KilometerAlignmentObjects.Select(a => a.Name));
+            Assert.Equal(2, Event.Entries.Count(e => e.StartsWith("Error Toporail Export")));
+        }
+
         private static void AssertRecords(System.Collections.Generic.List<TopoRailRecord> expected, System.Collections.Generic.List<TopoRailRecord> actual)
         {
             Assert.Equal(expected.Select(r => r.Tag), actual.Select(r => r.Tag));

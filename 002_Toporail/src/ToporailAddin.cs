@@ -64,22 +64,22 @@ namespace Toporail
             {
                 System.Windows.Input.Mouse.OverrideCursor = System.Windows.Input.Cursors.Wait;
                 // Each object kind is imported in its own try. A failure in alignments does not
-                // stop kilometer alignments or points, and every error is silent.
+                // stop kilometer alignments or points, and every error is shown.
                 try
                 {
                     ToporailImport.CreateCivilObject(importModel.AlignmentObjects, importModel.PivotMethod, importModel.CANTType);
                 }
-                catch { }
+                catch (Exception ex) { System.Windows.MessageBox.Show(ex.Message, "Toporail Import"); }
                 try
                 {
                     ToporailImport.CreateCivilObject(importModel.KilometerAlignmentObjects, importModel.PivotMethod, importModel.CANTType);
                 }
-                catch { }
+                catch (Exception ex) { System.Windows.MessageBox.Show(ex.Message, "Toporail Import"); }
                 try
                 {
                     ToporailImport.CreateCivilObject(importModel.PointObjects.ToList());
                 }
-                catch { }
+                catch (Exception ex) { System.Windows.MessageBox.Show(ex.Message, "Toporail Import"); }
                 
             }
             // Reset whether or not the dialog was confirmed and whatever the imports threw.
@@ -106,11 +106,11 @@ namespace Toporail
                     ToporailExport.Execute(exportModel);
                 }
             }
-            catch
+            catch (Exception ex)
             {
-                //IGNORE
+                System.Windows.MessageBox.Show(ex.Message, "Toporail Export");
             }
-            // Also reached after a swallowed exception, so the cursor never stays on Wait.
+            // Also reached after an exception, so the cursor never stays on Wait.
             System.Windows.Input.Mouse.OverrideCursor = System.Windows.Input.Cursors.Arrow;
         }
 
@@ -123,7 +123,7 @@ namespace Toporail
             {
                 ImportStyles.Execute();
             }
-            catch { }
+            catch (Exception ex) { System.Windows.MessageBox.Show(ex.Message, "Import Settings"); }
             System.Windows.Input.Mouse.OverrideCursor = System.Windows.Input.Cursors.Arrow;
         }
 

@@ -44,7 +44,21 @@ namespace Toporail.Export
                 // space. The dots in MM.dd.yyyy are written literally, so the month comes first.
                 sw.WriteLine($"@XTRA\t{drawingProp.Language}\t{drawingProp.Grid}\t{date.ToString("MM.dd.yyyy")}\t{drawingProp.Creator} {DateTime.Now.ToString()}");
                 ProjectInfo.AddProjectInforToFile(projectInfos, sw);
-                
+
+                // A record that fails partway is taken back out of the file, from where it
+                // started, and the failure is logged.
+                long Position()
+                {
+                    sw.Flush();
+                    return sw.BaseStream.Position;
+                }
+                void Drop(long start, string name, Exception ex)
+                {
+                    sw.Flush();
+                    sw.BaseStream.SetLength(start);
+                    Event.Log(Event.Type.Error, "Toporail Export", $"Toporail Export could not write {name}: {ex.Message}");
+                }
+
 
 
 
@@ -54,7 +68,7 @@ namespace Toporail.Export
                     try
                     {
                         // An exception anywhere in this loop ends the remaining alignments. The
-                        // point and kilometre sections still run because each has its own try.
+                        // point and kilometre sections still run, each item in its own try.
                         foreach (ExportableAlignment exportable in model.Alignments)
                         {
                             if (exportable.IsChecked)
@@ -67,8 +81,9 @@ namespace Toporail.Export
                                 {
                                     if (isAllowedProfile)
                                     {
-                                        // If writing fails partway, the lines already written stay
-                                        // in the file, and the blank line below still follows.
+                                        // If writing fails partway, the lines already written are
+                                        // taken out again, and no blank line follows.
+                                        long start = Position();
                                         try
                                         {
                                             //Write Alignment
@@ -110,7 +125,11 @@ namespace Toporail.Export
                                             topoRailObject.WriteProfileEntities(sw);
                                             topoRailObject.WriteCANTEntites(sw);
                                         }
-                                        catch { }
+                                        catch (Exception ex)
+                                        {
+                                            Drop(start, exportable.Name, ex);
+                                            continue;
+                                        }
                                         sw.WriteLine("");
                                     }
                                 }
@@ -126,14 +145,15 @@ namespace Toporail.Export
                     bool writePointEmptyLine = false;
 
                     //Write point entities
-                    try
+                    foreach (ExportablePoints exportable in model.PointGroups)
                     {
-                        foreach (ExportablePoints exportable in model.PointGroups)
+                        if (exportable.IsChecked)
                         {
-                            if (exportable.IsChecked)
+                            long start = Position();
+                            try
                             {
                                 // Looked up by name. A group renamed or removed since the model
-                                // was built throws, which ends the point section.
+                                // was built throws, which leaves that group out.
                                 PointGroup pointGroup = ta.GetObject(CivilApplication.ActiveDocument.PointGroups[exportable.Name], OpenMode.ForRead) as PointGroup;
                                 foreach (CogoPoint point in CivilPoint.GetCogoPoints(pointGroup))
                                 {
@@ -142,9 +162,12 @@ namespace Toporail.Export
                                     writePointEmptyLine = true;
                                 }
                             }
+                            catch (Exception ex)
+                            {
+                                Drop(start, exportable.Name, ex);
+                            }
                         }
                     }
-                    catch { }
                     if (writePointEmptyLine)
                     {
                         sw.WriteLine("");
@@ -156,11 +179,12 @@ namespace Toporail.Export
 
 
                     //Write KILB entities
-                    try
+                    foreach (ExportableAlignment exportable in model.KilometerAlignments)
                     {
-                        foreach (ExportableAlignment exportable in model.KilometerAlignments)
+                        if (exportable.IsChecked)
                         {
-                            if (exportable.IsChecked)
+                            long start = Position();
+                            try
                             {
                                 //Write Kilometer Alignment
                                 Alignment alignment = ta.GetObject(exportable.ObjectID, OpenMode.ForRead) as Alignment;
@@ -194,9 +218,12 @@ namespace Toporail.Export
                                 topoRailObject.WriteKilometerAlignmentEntities(sw);                               
                                 sw.WriteLine("");
                             }
+                            catch (Exception ex)
+                            {
+                                Drop(start, exportable.Name, ex);
+                            }
                         }
                     }
-                    catch { }
                 }, false, false, false);
             }
         }

@@ -139,6 +139,11 @@ namespace Toporail.Model.Common
                 {
                     ProfileRecords.Add(new TopoRailRecord("V", curve.PVIStation, curve.PVIElevation, curve.Radius));
                 }
+                else if (entities[i] is ProfileParabolaSymmetric parabola)
+                {
+                    // A symmetric parabola is written as the circular curve of its radius.
+                    ProfileRecords.Add(new TopoRailRecord("V", parabola.PVIStation, parabola.PVIElevation, parabola.Radius));
+                }
                 else if (entities[i] is ProfileTangent tangent)
                 {
                     if (i == 0) ProfileRecords.Add(new TopoRailRecord("V", tangent.StartStation, tangent.StartElevation, 0));
