@@ -111,6 +111,9 @@ namespace AddinTests
         {
             var alignmentId = Import();
             var profileId = Open<Alignment>(alignmentId).GetProfileIds().Single();
+            // A sag parabola of radius 2000 between grades of -2 % and -1/110.
+            var profile = Open<Profile>(profileId);
+            profile.Entities.AddFreeSymmetricParabolaByPVIAndCurveLength(profile.PVIs.AddPVI(1200, 53), 2000 * 1.2 / 110);
             // ExportModel's constructor builds the tree's WPF icons; the dialog leaves these items and folder.
             var model = (ExportModel)RuntimeHelpers.GetUninitializedObject(typeof(ExportModel));
             var item = new ExportableObject { Name = "T1", CivilID = alignmentId, IsChecked = true };
@@ -131,8 +134,9 @@ namespace AddinTests
             var readGra = new GraEntities(Path.Combine(model.OutPutPath, "G1.GRA")).Collection;
             Func<GradientRecord, object> graFields = r => (r.chainage, r.height, r.radius, r.tangentAngle, r.pointIndex);
             Assert.Equal(gra.Select(graFields), readGra.Select(graFields));
-            Assert.Equal(new[] { (1210.0, 1000), (1250, 0), (1000, 0), (1100, 0), (1350, 0) }.OrderBy(r => r.Item1), readGra.Skip(1).Select(r => (Math.Round(r.chainage, 2), r.pointIndex)).OrderBy(r => r.Item1));
-            Assert.Equal(-2000, readGra.Single(r => r.radius != 0).radius);
+            Assert.Equal((6.0, 999.0), (readGra[0].chainage, readGra[0].tangentAngle));
+            Assert.Equal(new[] { (1000.0, 0), (1100, 0), (1200, 0), (1210, 1000), (1250, 0), (1350, 0) }, readGra.Skip(1).Select(r => (Math.Round(r.chainage, 2), r.pointIndex)));
+            Assert.Equal(new[] { -2000.0, 2000 }, readGra.Where(r => r.radius != 0).Select(r => Math.Round(r.radius, 6)));
         }
 
         [Theory]

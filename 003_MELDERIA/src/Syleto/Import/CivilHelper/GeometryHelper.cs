@@ -24,7 +24,7 @@ public class GeometryHelper {
 
         Point3d STARTPOINTLINE = StartPoint.Add(NeweVectorEmptyPositive);
         Point3d ENDPOINTLINE = StartPoint.Add(NeweVectorEmptypNegative);
-        var NewLineDown = new Line(STARTPOINTLINE, ENDPOINTLINE);
+        using var NewLineDown = new Line(STARTPOINTLINE, ENDPOINTLINE);
 
         PointVector = Vector3d.XAxis;
         PointVector = PointVector.RotateBy(EndAngle, Vector3d.ZAxis);
@@ -35,7 +35,7 @@ public class GeometryHelper {
 
         Point3d LINESTARTPOSTOADD = EndPoint.Add(ENDVECTORPOsitive);
         Point3d LINEENDPOSTOADD = EndPoint.Add(ENDVECTORNEGAtive);
-        var NewLineUp = new Line(LINESTARTPOSTOADD, LINEENDPOSTOADD);
+        using var NewLineUp = new Line(LINESTARTPOSTOADD, LINEENDPOSTOADD);
 
         // Lines are extended when intersecting, so the length only needs to be nonzero; StartPoint
         // picks the nearest crossing.
@@ -46,6 +46,7 @@ public class GeometryHelper {
 
     /// <summary>
     /// With IsCloseTo the crossing nearest PointToCompare is returned, otherwise the farthest.
+    /// Lines that do not cross, such as parallel ones, throw.
     /// </summary>
     public static Point3d GetIntersectionPoint(Entity E1, Entity E2, Point3d PointToCompare, bool IsCloseTo = true) {
         try {
@@ -58,8 +59,7 @@ public class GeometryHelper {
             }
 
             if (IsCloseTo) {
-                // With no crossings, such as parallel lines, Min throws and the catch returns the
-                // origin.
+                // With no crossings, such as parallel lines, Min throws, and so does this method.
                 Distance = points.Select(i => i.DistanceTo(new Point3d(PointToCompare.X, PointToCompare.Y, PointToCompare.Z))).Min();
             } else if (!IsCloseTo) {
                 Distance = points.Select(i => i.DistanceTo(new Point3d(PointToCompare.X, PointToCompare.Y, PointToCompare.Z))).Max();
@@ -68,8 +68,8 @@ public class GeometryHelper {
             // Exact equality holds because each distance comes from the same calculation as the
             // chosen value.
             return points.Where(i => i.DistanceTo(new Point3d(PointToCompare.X, PointToCompare.Y, PointToCompare.Z)) == Distance).FirstOrDefault();
-        } catch {
-            return Point3d.Origin;
+        } catch (Exception e) {
+            throw new InvalidOperationException("The lines do not cross.", e);
         }
     }
 }

@@ -41,11 +41,11 @@ namespace Syleto.Import.CivilHelper
 
                     // Added for fixing bug of enlarging profile
 
-                    AddFakeEntitiesInStartAndEnd(AlignmentID);
+                    bool isExtended = AddFakeEntitiesInStartAndEnd(AlignmentID);
 
                     #region --- Add PVIs  
-                    // Starts at index 1, so the first record never becomes a PVI itself; it still
-                    // counts for curve placement in the next loop.
+                    // Starts at index 1: the first record is the file's header (the record count
+                    // and 999), not a point. Its radius is 0, so the next loop passes it by.
                     for (int i = 1; i <= pt.Collection.Count - 1; i++)
                     {
                         var entity = pt.Collection[i];
@@ -119,7 +119,8 @@ namespace Syleto.Import.CivilHelper
                     #endregion --- Add Circular Curves by PVIs
 
                     // Remove added entities in start and end
-                    RemoveFakeEntites(AlignmentID);
+                    if (isExtended)
+                        RemoveFakeEntites(AlignmentID);
                     // Runs after the helper lines are removed, so the extension is measured
                     // against the alignment's real start and end stations.
                     ExtendProfileWhenShorter(alignment, Profile);
@@ -255,11 +256,13 @@ namespace Syleto.Import.CivilHelper
         #endregion --- PVC/PVT Circular
         /// <summary>
         /// Adds a 400-unit floating line before the first alignment entity and after the last, in
-        /// its own transaction, so stations just beyond the original ends can be resolved. Any
-        /// failure is silently ignored.
+        /// its own transaction, so stations just beyond the original ends can be resolved. Returns
+        /// whether both were added; a failure is logged, and a start line already added is taken
+        /// out again.
         /// </summary>
-        private static void AddFakeEntitiesInStartAndEnd(ObjectId AlignmentID)
+        private static bool AddFakeEntitiesInStartAndEnd(ObjectId AlignmentID)
         {
+            bool added = false;
             AutoCAD.Extensions.DatabaseServices.TransactionHelper.Wrap(ta =>
             {
                 try
@@ -267,18 +270,26 @@ namespace Syleto.Import.CivilHelper
                     var alignment = ta.GetObject(AlignmentID, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite) as
                         Autodesk.Civil.DatabaseServices.Alignment;
 
+                    AlignmentEntity FakeStart = null;
                     try
                     {
                         var StartEntity = alignment.Entities.EntityAtStation(alignment.StartingStation);
-                        alignment.Entities.AddFloatingLine(400.0, StartEntity.EntityId);
+                        FakeStart = alignment.Entities.AddFloatingLine(400.0, StartEntity.EntityId);
 
                         var EndEntity = alignment.Entities.EntityAtStation(alignment.EndingStation);
                         alignment.Entities.AddFloatingLine(EndEntity.EntityId, 400.0);
+                        added = true;
                     }
-                    catch { }
+                    catch (Exception E)
+                    {
+                        if (FakeStart != null)
+                            alignment.Entities.Remove(FakeStart);
+                        Event.Log(Event.Type.WARNING, "TRA/GRA Importer", "Unable to extend the alignment: " + E.Message);
+                    }
                 }
                 catch { }
             });
+            return added;
         }
 
         /// <summary>
@@ -333,8 +344,7 @@ namespace Syleto.Import.CivilHelper
             // temporarily so the projection can still reach it, and they are removed afterwards.
             if (Station < Ref.StartingStation || Station > Ref.EndingStation)
             {
-                AddFakeEntitiesInStartAndEnd(refAlignmentID);
-                booCheck = true;
+                booCheck = AddFakeEntitiesInStartAndEnd(refAlignmentID);
             }
 
             double STA = double.NaN;

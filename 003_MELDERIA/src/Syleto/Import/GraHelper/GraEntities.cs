@@ -177,13 +177,16 @@ namespace Syleto.Import.GraHelper
                         }
                         else if (vertical.PVIType == ProfilePVIType.Curve)
                         {
-                            ProfileCircular profileCircular = (ProfileCircular)vertical.VerticalCurve;
-                            double r = profileCircular.CurveType == ProfileCurveType.ConvexParabolaCurve ? -profileCircular.Radius : profileCircular.Radius;
+                            // A symmetric parabola is written as the circular curve of its radius.
+                            ProfileCircular profileCircular = vertical.VerticalCurve as ProfileCircular;
+                            ProfileParabolaSymmetric parabola = vertical.VerticalCurve as ProfileParabolaSymmetric;
+                            double radius = profileCircular?.Radius ?? parabola.Radius;
+                            double r = (profileCircular?.CurveType ?? parabola.CurveType) == ProfileCurveType.ConvexParabolaCurve ? -radius : radius;
                             // The tangent length is the straight distance from curve start to PVI
                             // in station and elevation. For example, (100, 50) to (150, 50.5)
                             // gives about 50.0025.
-                            double tL = new Point2d(profileCircular.StartStation, profileCircular.StartElevation)
-                              .GetDistanceTo(new Point2d(profileCircular.PVIStation, profileCircular.PVIElevation));
+                            double tL = new Point2d(vertical.VerticalCurve.StartStation, vertical.VerticalCurve.StartElevation)
+                              .GetDistanceTo(new Point2d(VRawStation, VElevation));
                             Collection.Add(new GradientRecord(station.Value, VElevation, r, tL, 0, VRawStation));
                         }
                     }
@@ -196,7 +199,8 @@ namespace Syleto.Import.GraHelper
                 }
                 catch (System.Exception ex)
                 {
-
+                    // Nothing is written from a profile that could not be read whole.
+                    Collection.Clear();
                     Event.Log(Event.Type.Error, "TRA/GRA Exporter", ex.Message);
                 }
 

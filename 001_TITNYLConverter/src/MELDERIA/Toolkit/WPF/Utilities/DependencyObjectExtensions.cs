@@ -29,9 +29,9 @@ namespace MELDERIA.Toolkit.WPF.Utilities
                 }
 
                 child = parent;
-                // The parent is yielded before the loop checks it, so the last item in the
-                // sequence is always null.
-                yield return parent;
+                // The root has no parent, so the walk ends there without a null item.
+                if (parent is not null)
+                    yield return parent;
             }
         }
     }

@@ -40,10 +40,17 @@ namespace MELDERIA.Toolkit.WPF.Utilities
             Pen = new System.Windows.Media.Pen(path.Stroke, path.StrokeThickness),
         };
 
-        public static GeometryDrawing ToDrawing(this Shape shape) => new()
+        public static GeometryDrawing ToDrawing(this Shape shape)
         {
-            Brush = shape.Fill,
-        };
+            // A shape such as a rectangle has its geometry once it is laid out at its own size.
+            shape.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+            shape.Arrange(new System.Windows.Rect(shape.DesiredSize));
+            return new()
+            {
+                Brush = shape.Fill,
+                Geometry = shape.RenderedGeometry,
+            };
+        }
 
         public static ImageSource? ToImageSource(this Icon? icon)
         {
@@ -74,8 +81,11 @@ namespace MELDERIA.Toolkit.WPF.Utilities
                             drawing = c.ToDrawingGroup();
                             break;
                         case Shape s:
-                            // This returns early, so a requested size is never applied to a Shape.
-                            return new DrawingImage(s.ToDrawing());
+                            // A path keeps its data and stroke, and a requested size is applied
+                            // below as for a canvas.
+                            drawing = new DrawingGroup();
+                            drawing.Children.Add(s is Path p ? p.ToDrawing() : s.ToDrawing());
+                            break;
                         default:
                             throw new InvalidCastException("ViewBox expected to be of type Canvas or Rectangle.");
                     }

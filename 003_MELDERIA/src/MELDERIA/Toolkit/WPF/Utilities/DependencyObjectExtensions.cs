@@ -31,7 +31,7 @@ namespace MELDERIA.Toolkit.WPF.Utilities
                 }
 
                 child = parent;
-                yield return parent;
+                if (parent != null) yield return parent;
             }
         }
     }

@@ -53,9 +53,9 @@ namespace MELDERIA.Toolkit.WPF.Utilities
         /// </summary>
         public IEnumerable<EnumerationMember> GetEnumValues()
         {
-            // For a nullable enum type this passes the nullable type to Enum.GetValues, which
-            // accepts only enum types, so it throws there.
-            return Enum.GetValues(EnumType).Cast<object>().Select(enumValue => new EnumerationMember(enumValue, EnumType));
+            // A nullable enum lists the members of the enum it wraps.
+            var enumType = Nullable.GetUnderlyingType(EnumType) ?? EnumType;
+            return Enum.GetValues(enumType).Cast<object>().Select(enumValue => new EnumerationMember(enumValue, enumType));
         }
 
         /// <inheritdoc />

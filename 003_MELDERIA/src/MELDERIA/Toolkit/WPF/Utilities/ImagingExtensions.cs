@@ -62,9 +62,13 @@ namespace MELDERIA.Toolkit.WPF.Utilities
         /// <exception cref="ArgumentException">GeometryDrawing;shape</exception>
         public static GeometryDrawing ToDrawing(this Shape shape)
         {
+            // A shape such as a rectangle has its geometry once it is laid out at its own size.
+            shape.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+            shape.Arrange(new Rect(shape.DesiredSize));
             var drawing = new GeometryDrawing
             {
                 Brush = shape.Fill,
+                Geometry = shape.RenderedGeometry,
             };
 
             return drawing;
@@ -108,9 +112,11 @@ namespace MELDERIA.Toolkit.WPF.Utilities
                             drawingGroup = canvas.ToDrawingGroup();
                             break;
                         case Shape shape:
-                            // A shape child returns early, so the size scaling is never applied to
-                            // it.
-                            return new DrawingImage(shape.ToDrawing());
+                            // A path keeps its data and stroke, and the size is applied below as
+                            // for a canvas.
+                            drawingGroup = new DrawingGroup();
+                            drawingGroup.Children.Add(shape is Path path ? path.ToDrawing() : shape.ToDrawing());
+                            break;
                         default:
                             throw new InvalidCastException("ViewBox expected to be of type Canvas or Rectangle.");
                     }
