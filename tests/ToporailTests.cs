@@ -250,7 +250,7 @@ namespace AddinTests
             {
                 var alignment = Alignment(ta, "Group");
                 var lines = alignment.Entities.Select(e => e.EntityId).ToList();
-                alignment.Entities.AddFreeSSBetweenTangents(lines[0], lines[1], 50, 50, SpiralParamType.AA, false, SpiralType.Clothoid);
+                alignment.Entities.AddFreeSSBetweenTangents(lines[0], lines[1], 50, 50, SpiralParamType.AValue, false, SpiralType.Clothoid);
             });
             var model = new ExportModel(CivilApplication.ActiveDocument) { FilePath = Path.Combine(Folder, "Out.xtr") };
 

@@ -15,6 +15,8 @@ namespace Autodesk.Civil.DatabaseServices
     /// <summary>Named as the add-ins call it: HAlignment is the horizontal alignment root.</summary>
     public enum AlignmentType { Centerline, Offset, CurbReturn, Utility, Rail, HAlignment }
 
+    public enum SpiralParamType { AValue, Length }
+
     public enum CurveParamType { CurveLength }
 
     public enum SpiralDirectionType { DirectionRight, DirectionLeft }

@@ -14,9 +14,6 @@ namespace Autodesk.Civil
 {
     public enum SpiralType { Clothoid }
 
-    /// <summary>Named as the add-ins call it: AA is the spiral's A value.</summary>
-    public enum SpiralParamType { AA, Length }
-
     public enum StyleConflictResolverType { Override, Ignore, Rename }
 
     public enum CantPivotMethodType { LowSideRail = 3074, HighSideRail = 3075, CenterBaseline = 3079 }
@@ -155,8 +152,7 @@ namespace Autodesk.Civil.DatabaseServices
     /// <summary>The Civil event log, kept in memory.</summary>
     public class Event
     {
-        /// <summary>Each level under every name the add-ins call it by.</summary>
-        public enum Type { Information, Warning, Error, ErrorMessage, WARNING, INFO }
+        public enum Type { Information, Warning, Error }
 
         public static List<string> Entries { get; } = new List<string>();
 

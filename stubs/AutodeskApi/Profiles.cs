@@ -11,8 +11,7 @@ namespace Autodesk.Civil.DatabaseServices
     /// <summary>Named as the add-ins call it: Curve marks a PVI with a vertical curve.</summary>
     public enum ProfilePVIType { Tangent, Curve }
 
-    /// <summary>Named as the add-ins call it: a convex curve is a crest, a concave one a sag.</summary>
-    public enum ProfileCurveType { ConvexParabolaCurve, ConcaveParabolaCurve }
+    public enum VerticalCurveType { Sag, Crest }
 
     public enum ProfileType { EG, FG }
 
@@ -41,7 +40,7 @@ namespace Autodesk.Civil.DatabaseServices
                 if (entity is ProfileTangent tangent)
                     return tangent.StartElevation + (tangent.EndElevation - tangent.StartElevation) * (station - tangent.StartStation) / (tangent.EndStation - tangent.StartStation);
                 var curve = (ProfileVerticalCurve)entity;
-                double along = station - curve.StartStation, sign = curve.CurveType == ProfileCurveType.ConcaveParabolaCurve ? 1 : -1;
+                double along = station - curve.StartStation, sign = curve.CurveType == VerticalCurveType.Sag ? 1 : -1;
                 return curve.StartElevation + curve.GradeIn * along + sign * along * along / (2 * curve.Radius);
             }
             throw new ArgumentException($"Station {station} is off the profile.", nameof(station));
@@ -122,7 +121,7 @@ namespace Autodesk.Civil.DatabaseServices
         public override double EndStation => PVIStation + Half;
         public override double StartElevation => PVIElevation - GradeIn * Half;
         internal double EndElevation => PVIElevation + GradeOut * Half;
-        public ProfileCurveType CurveType => GradeOut < GradeIn ? ProfileCurveType.ConvexParabolaCurve : ProfileCurveType.ConcaveParabolaCurve;
+        public VerticalCurveType CurveType => GradeOut < GradeIn ? VerticalCurveType.Crest : VerticalCurveType.Sag;
         internal double GradeIn => Grade(-1);
         internal double GradeOut => Grade(1);
         private double Half => Radius * Math.Abs(GradeOut - GradeIn) / 2;

@@ -283,7 +283,7 @@ namespace TITNYLConverter.CivilHelper
             AlignmentEntity spiral = null;
 
             spiral = alignment.Entities.AddFreeSSBetweenTangents(PreviousEntity.CivilAlignmentEntity.EntityId, NextToNextEntity.CivilAlignmentEntity.EntityId,
-                CurrentEntity.Geometry.TransitionParam, NextEntity.Geometry.TransitionParam, SpiralParamType.AA, false, SpiralType.Clothoid);
+                CurrentEntity.Geometry.TransitionParam, NextEntity.Geometry.TransitionParam, SpiralParamType.AValue, false, SpiralType.Clothoid);
 
             CurrentEntity.IsAlreadyCreated = true;
             CurrentEntity.CivilAlignmentEntity = spiral;
@@ -308,7 +308,7 @@ namespace TITNYLConverter.CivilHelper
             var ratio = CurrentEntity.Geometry.TransitionParam/ NextEntity.Geometry.TransitionParam;
 
             spiral = alignment.Entities.AddFreeSSBetweenCurves(PreviousEntity.CivilAlignmentEntity.EntityId, NextToNextEntity.CivilAlignmentEntity.EntityId,
-                ratio, SpiralParamType.AA, SpiralType.Clothoid);
+                ratio, SpiralParamType.AValue, SpiralType.Clothoid);
 
             CurrentEntity.IsAlreadyCreated = true;
             CurrentEntity.CivilAlignmentEntity = spiral;

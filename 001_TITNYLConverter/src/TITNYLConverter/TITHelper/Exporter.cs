@@ -46,7 +46,7 @@ namespace TITNYLConverter.TITHelper
             }
             catch (System.Exception ex)
             {
-                Autodesk.Civil.DatabaseServices.Event.Log(Autodesk.Civil.DatabaseServices.Event.Type.ErrorMessage, "TIT/NYL Exporter", ex.Message);
+                Autodesk.Civil.DatabaseServices.Event.Log(Autodesk.Civil.DatabaseServices.Event.Type.Error, "TIT/NYL Exporter", ex.Message);
 
             }
         }

@@ -83,7 +83,7 @@ namespace Syleto.Import.CivilHelper
 
                             Profile.PVIs.AddPVI(Station, entity.height);
                         }
-                        catch (Exception) { Event.Log(Event.Type.WARNING, "TRA/GRA Importer", $"Unable to Add PVI at elevation={entity.height}, radius={entity.radius}, tangentLength={entity.tangentAngle}"); }
+                        catch (Exception) { Event.Log(Event.Type.Warning, "TRA/GRA Importer", $"Unable to Add PVI at elevation={entity.height}, radius={entity.radius}, tangentLength={entity.tangentAngle}"); }
                     }
                     #endregion --- Add PVIs  
 
@@ -114,7 +114,7 @@ namespace Syleto.Import.CivilHelper
                                 var tmp = Profile.Entities.AddFreeCircularCurveByPVIAndRadius(PVI, Math.Abs(item.radius));
                             }
                         }
-                        catch (Exception ) { Event.Log(Event.Type.WARNING, "TRA/GRA Importer", "Unable to add CircularCurveByPVI at station" + item.chainage); }
+                        catch (Exception ) { Event.Log(Event.Type.Warning, "TRA/GRA Importer", "Unable to add CircularCurveByPVI at station" + item.chainage); }
                     }
                     #endregion --- Add Circular Curves by PVIs
 
@@ -125,7 +125,7 @@ namespace Syleto.Import.CivilHelper
                     // against the alignment's real start and end stations.
                     ExtendProfileWhenShorter(alignment, Profile);
                 }
-                catch (Exception E) { Event.Log(Event.Type.WARNING, "TRA/GRA Importer", E.Message); }
+                catch (Exception E) { Event.Log(Event.Type.Warning, "TRA/GRA Importer", E.Message); }
             });
         }
 
@@ -172,9 +172,9 @@ namespace Syleto.Import.CivilHelper
                     var tangentTo = new Point2d(alignmentStartStation, startElevation);
                     profile.Entities.AddFixedTangent(tangentFrom, tangentTo);
 
-                    Event.Log(Event.Type.INFO, profile.Name + " " + Properties.Resources.StartSuccess, "Length = " + Math.Round(tangentFrom.GetDistanceTo(tangentTo), 2).ToString());
+                    Event.Log(Event.Type.Information, profile.Name + " " + Properties.Resources.StartSuccess, "Length = " + Math.Round(tangentFrom.GetDistanceTo(tangentTo), 2).ToString());
                 }
-                catch (Exception E) { Event.Log(Event.Type.WARNING, Properties.Resources.StartFailed, E.Message); }
+                catch (Exception E) { Event.Log(Event.Type.Warning, Properties.Resources.StartFailed, E.Message); }
             }
 
             if (endIsShorter && pvis.Count > 1)
@@ -192,9 +192,9 @@ namespace Syleto.Import.CivilHelper
                     var tangentTo = new Point2d(alignmentEndStation, endElevation);
                     profile.Entities.AddFixedTangent(tangentFrom, tangentTo);
 
-                    Event.Log(Event.Type.INFO, profile.Name + " " + Properties.Resources.EndSuccess, "Length = " + Math.Round(tangentFrom.GetDistanceTo(tangentTo), 2).ToString());
+                    Event.Log(Event.Type.Information, profile.Name + " " + Properties.Resources.EndSuccess, "Length = " + Math.Round(tangentFrom.GetDistanceTo(tangentTo), 2).ToString());
                 }
-                catch (Exception E) { Event.Log(Event.Type.WARNING, Properties.Resources.EndFailed, E.Message); }
+                catch (Exception E) { Event.Log(Event.Type.Warning, Properties.Resources.EndFailed, E.Message); }
             }
         }
         #endregion
@@ -284,7 +284,7 @@ namespace Syleto.Import.CivilHelper
                     {
                         if (FakeStart != null)
                             alignment.Entities.Remove(FakeStart);
-                        Event.Log(Event.Type.WARNING, "TRA/GRA Importer", "Unable to extend the alignment: " + E.Message);
+                        Event.Log(Event.Type.Warning, "TRA/GRA Importer", "Unable to extend the alignment: " + E.Message);
                     }
                 }
                 catch { }

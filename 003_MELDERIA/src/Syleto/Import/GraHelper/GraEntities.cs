@@ -181,7 +181,7 @@ namespace Syleto.Import.GraHelper
                             ProfileCircular profileCircular = vertical.VerticalCurve as ProfileCircular;
                             ProfileParabolaSymmetric parabola = vertical.VerticalCurve as ProfileParabolaSymmetric;
                             double radius = profileCircular?.Radius ?? parabola.Radius;
-                            double r = (profileCircular?.CurveType ?? parabola.CurveType) == ProfileCurveType.ConvexParabolaCurve ? -radius : radius;
+                            double r = (profileCircular?.CurveType ?? parabola.CurveType) == VerticalCurveType.Crest ? -radius : radius;
                             // The tangent length is the straight distance from curve start to PVI
                             // in station and elevation. For example, (100, 50) to (150, 50.5)
                             // gives about 50.0025.
