@@ -13,7 +13,7 @@ namespace Toporail.Properties {
   // class via a tool like ResGen or Visual Studio.
   // To add or remove a member, edit your .ResX file then rerun ResGen
   // with the /str option, or rebuild your VS project.
-  // The rest of the class, with its resource manager and attributes, is in Resources.2.cs.
+  // The ribbon buttons' texts; the rest of the class, with its resource manager and attributes, is in Resources.Designer.cs.
   public partial class Resources {
 
     /// <summary>
