@@ -90,15 +90,15 @@ namespace AddinTests
             var cant = track.CANTCurves.Single();
             Assert.Equal(CantPivotMethodType.HighSideRail, cant.CantPivotMethod);
             Assert.Equal(new[] { (1100.0, 0.0), (1150, 0.12), (1210, 0.12) }, cant.CANTCriticalStations.Select(s => (s.Station, s.AppliedCANT)));
-            var properties = ToporailAlignmentExtendedDataProperties.GetExtentedProperties(track.ObjectId, ta);
-            Assert.Equal(("Line 1", "Double track", "1435", "A"), (properties.ProjectName, properties.ProjectDescription, properties.Guage, properties.Quality));
+            var properties = ToporailAlignmentExtendedDataProperties.GetExtendedProperties(track.ObjectId, ta);
+            Assert.Equal(("Line 1", "Double track", "1435", "A"), (properties.ProjectName, properties.ProjectDescription, properties.Gauge, properties.Quality));
             Assert.Equal((2, "Build", "night work", 3, "Remove"), (properties.PhaseConstruction.Number, properties.PhaseConstruction.Description, properties.PhaseConstruction.Comment, properties.PhaseDemolition.Number, properties.PhaseDemolition.Description));
 
             var kilometre = Alignment(ta, "Km 12");
             Assert.Equal((50.0, 50.0, 1050.0), kilometre.StationEquations.Select(e => (e.RawStationBack, e.StationBack, e.StationAhead)).Single());
-            var values = KilometerAlignmentExtendedData.IsKilometerAlignment(ta, kilometre.ObjectId);
+            var values = KilometerAlignmentExtendedData.GetKilometerValues(ta, kilometre.ObjectId);
             Assert.Equal((12, "Axis 1"), (values.Kline, values.Kaxis));
-            Assert.Null(KilometerAlignmentExtendedData.IsKilometerAlignment(ta, track.ObjectId));
+            Assert.Null(KilometerAlignmentExtendedData.GetKilometerValues(ta, track.ObjectId));
 
             var points = CivilApplication.ActiveDocument.CogoPoints.Select(id => (CogoPoint)ta.GetObject(id, OpenMode.ForRead));
             Assert.Equal(new[] { (4711u, "MAST", 2000.0, 1010.0, 51.0), (9001u, "MAST", 2050, 1010, 52), (4712u, "KM", 2000, 990, 50) }, points.Select(p => (p.PointNumber, p.RawDescription, p.Easting, p.Northing, p.Elevation)));
@@ -123,7 +123,7 @@ namespace AddinTests
                 AssertRecords(expected.CantRecords, actual.CantRecords);
             }
             var track = read.AlignmentObjects.Single();
-            Assert.Equal(("Line 1", "Double track", 2, "night work", 3, "1435"), (track.ProjectInfo.Name, track.ProjectInfo.Description, track.PhaseConstruction.Number, track.PhaseConstruction.Comment, track.PhaseDemolition.Number, track.Guage));
+            Assert.Equal(("Line 1", "Double track", 2, "night work", 3, "1435"), (track.ProjectInfo.Name, track.ProjectInfo.Description, track.PhaseConstruction.Number, track.PhaseConstruction.Comment, track.PhaseDemolition.Number, track.Gauge));
             Assert.Equal((12, "Axis 1"), (read.KilometerAlignmentObjects.Single().KilometerValues.Kline, read.KilometerAlignmentObjects.Single().KilometerValues.Kaxis));
             Assert.Equal(new[] { ("MAST", 4711u), ("MAST", 9001u), ("KM", 4712u) }, read.PointObjects.SelectMany(p => p.Points.Select(t => (p.PointCode, t.Number))));
         }

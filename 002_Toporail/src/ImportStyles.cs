@@ -22,7 +22,7 @@ namespace Toporail
     {
         public static void Execute()
         {
-            KilometerAlignmentExtendedData.AddingKilometerSolidProperties();
+            KilometerAlignmentExtendedData.AddKilometerAlignmentProperties();
             ToporailAlignmentExtendedDataProperties.AddProperties();
             CustomDrawingProperties.SetAllProperties();
             TransactionHelper.Wrap(ta =>

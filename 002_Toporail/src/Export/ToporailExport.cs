@@ -36,14 +36,14 @@ namespace Toporail.Export
             // formatted with the current culture.
             DateTime date = DateTime.Now;
             ToporailDrawingProperties drawingProp = CustomDrawingProperties.GetAllToporailProperties();
-            List<ProjectInfo> projectInfos = ProjectInfo.GetAllProjectInforFromDrawing();
+            List<ProjectInfo> projectInfos = ProjectInfo.GetAllProjectInfoFromDrawing();
 
             using (StreamWriter sw = new StreamWriter(model.FilePath, false, Encoding.Default))
             {
                 // Tab-separated fields, except that the creator and timestamp are joined by a
                 // space. The dots in MM.dd.yyyy are written literally, so the month comes first.
                 sw.WriteLine($"@XTRA\t{drawingProp.Language}\t{drawingProp.Grid}\t{date.ToString("MM.dd.yyyy")}\t{drawingProp.Creator} {DateTime.Now.ToString()}");
-                ProjectInfo.AddProjectInforToFile(projectInfos, sw);
+                ProjectInfo.AddProjectInfoToFile(projectInfos, sw);
 
                 // A record that fails partway is taken back out of the file, from where it
                 // started, and the failure is logged.
@@ -88,11 +88,11 @@ namespace Toporail.Export
                                         {
                                             //Write Alignment
                                             Alignment alignment = ta.GetObject(exportable.ObjectID, OpenMode.ForRead) as Alignment;
-                                            TopoRailObjectProjectInfo alignmentPropValues = ToporailAlignmentExtendedDataProperties.GetExtentedProperties(alignment.ObjectId, ta);
+                                            TopoRailObjectProjectInfo alignmentPropValues = ToporailAlignmentExtendedDataProperties.GetExtendedProperties(alignment.ObjectId, ta);
                                             // N record: construction and demolition phase numbers
-                                            // joined by a slash, then project name, Guage and
+                                            // joined by a slash, then project name, Gauge and
                                             // Quality.
-                                            sw.WriteLine($"N\t{alignmentPropValues.PhaseConstructionNumber}/{alignmentPropValues.PhaseDemolitionNumber}\t{alignmentPropValues.ProjectName}\t{alignmentPropValues.Guage}\t{alignmentPropValues.Quality}");
+                                            sw.WriteLine($"N\t{alignmentPropValues.PhaseConstructionNumber}/{alignmentPropValues.PhaseDemolitionNumber}\t{alignmentPropValues.ProjectName}\t{alignmentPropValues.Gauge}\t{alignmentPropValues.Quality}");
 
                                             //Get profile
                                             Profile profile = null;
@@ -123,7 +123,7 @@ namespace Toporail.Export
 
                                             topoRailObject.WriteAlignmentEntities(sw);
                                             topoRailObject.WriteProfileEntities(sw);
-                                            topoRailObject.WriteCANTEntites(sw);
+                                            topoRailObject.WriteCANTEntities(sw);
                                         }
                                         catch (Exception ex)
                                         {
@@ -188,7 +188,7 @@ namespace Toporail.Export
                             {
                                 //Write Kilometer Alignment
                                 Alignment alignment = ta.GetObject(exportable.ObjectID, OpenMode.ForRead) as Alignment;
-                                KilometerValues kilometerValues = KilometerAlignmentExtendedData.IsKilometerAlignment(ta, alignment.ObjectId);
+                                KilometerValues kilometerValues = KilometerAlignmentExtendedData.GetKilometerValues(ta, alignment.ObjectId);
                                 // Header for each kilometre alignment: Kline, then Kaxis.
                                 sw.WriteLine($"@KILB\t{kilometerValues.Kline.ToString()}\t{kilometerValues.Kaxis}");
 
@@ -206,7 +206,7 @@ namespace Toporail.Export
                                 topoRailObject.AddKilometerAlignmentSubEntities(subentities);
                                 // Station equations are added before sorting so they take their
                                 // place among the geometry entities.
-                                topoRailObject.AddMilateJumpsEntities(alignment.StationEquations);
+                                topoRailObject.AddStationJumpEntities(alignment.StationEquations);
                                 topoRailObject.SortKilometerAlignmentEntities();
                                 if (profile != null)
                                 {

@@ -56,7 +56,7 @@ namespace Toporail.Import
         public static void CreateCivilObject(IEnumerable<TopoRailObject> alignmentObjects, PivotMethodType pivotMethod, AddhocCANTType cantType)
         {
             ToporailAlignmentExtendedDataProperties.AddProperties();
-            KilometerAlignmentExtendedData.AddingKilometerSolidProperties();
+            KilometerAlignmentExtendedData.AddKilometerAlignmentProperties();
             foreach (TopoRailObject topoRailObject in alignmentObjects.Where(o => o.IsChecked))
             {
                 ObjectId alignmentId = ObjectId.Null;
@@ -93,7 +93,7 @@ namespace Toporail.Import
                     AddCant(alignment, topoRailObject.CantRecords, pivotMethod, cantType);
                 });
 
-                ToporailAlignmentExtendedDataProperties.ADD(alignmentId, topoRailObject);
+                ToporailAlignmentExtendedDataProperties.Add(alignmentId, topoRailObject);
                 if (topoRailObject.KilometerValues != null)
                 {
                     KilometerAlignmentExtendedData.AddKilometerValues(alignmentId, topoRailObject.KilometerValues);

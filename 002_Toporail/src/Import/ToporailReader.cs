@@ -56,7 +56,7 @@ namespace Toporail.Import
                         case "N":
                             ProjectInfo project = projects.FirstOrDefault(p => p.Name == elements[2]) ?? new ProjectInfo { Name = elements[2] };
                             string[] phases = elements[1].Split('/');
-                            block = new TopoRailObject { ProjectInfo = project, PhaseConstruction = GetPhase(project, phases[0]), PhaseDemolition = GetPhase(project, phases[1]), Guage = elements[3], Quality = elements[4] };
+                            block = new TopoRailObject { ProjectInfo = project, PhaseConstruction = GetPhase(project, phases[0]), PhaseDemolition = GetPhase(project, phases[1]), Gauge = elements[3], Quality = elements[4] };
                             AlignmentObjects.Add(block);
                             break;
                         case "@KILB":

@@ -665,12 +665,12 @@ var item = new CollectionView(CivilHelper.GetPointStyleNames(_doc));
         /// This sets the label style on ticked points and remembers it under
         /// SelectedPointLabelStyle.
         /// </summary>
-        private void PointLayelStyles_Click(object sender, RoutedEventArgs e)
+        private void PointLabelStyles_Click(object sender, RoutedEventArgs e)
         {
             var changeTypSettings = new ChangeTypSettings();
 
 
-var item = new CollectionView(CivilHelper.GetPointLaybelStyleNames(_doc));
+var item = new CollectionView(CivilHelper.GetPointLabelStyleNames(_doc));
             changeTypSettings.Items = item;
             changeTypSettings.SelectedTyp = Settings1.Default.SelectedPointLabelStyle;
             changeTypSettings.Header = Toporail.Properties.Resources.SelectPointLabelStyle;

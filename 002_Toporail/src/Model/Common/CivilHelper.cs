@@ -27,7 +27,7 @@ namespace Toporail.Model.Common
 
         public static List<string> GetPointStyleNames(CivilDocument doc) => GetNames(doc.Styles.PointStyles);
 
-        public static List<string> GetPointLaybelStyleNames(CivilDocument doc) => GetNames(doc.Styles.LabelStyles.PointLabelStyles.LabelStyles);
+        public static List<string> GetPointLabelStyleNames(CivilDocument doc) => GetNames(doc.Styles.LabelStyles.PointLabelStyles.LabelStyles);
 
         /// <summary>
         /// The point style named like the code, as the template brings them, else the last one chosen.
@@ -35,7 +35,7 @@ namespace Toporail.Model.Common
         public static string GetPointStyleName(string pointCode) =>
             CivilApplication.ActiveDocument.Styles.PointStyles.Contains(pointCode) ? pointCode : Settings1.Default.SelectedPointStyle;
 
-        public static string GetPointLabeStyleName(string pointCode) =>
+        public static string GetPointLabelStyleName(string pointCode) =>
             CivilApplication.ActiveDocument.Styles.LabelStyles.PointLabelStyles.LabelStyles.Contains(pointCode) ? pointCode : Settings1.Default.SelectedPointLabelStyle;
 
         /// <summary>

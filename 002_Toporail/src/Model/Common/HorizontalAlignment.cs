@@ -9,7 +9,7 @@ namespace Toporail.Model.Common
         public ProjectInfo ProjectInfo { get; set; }
         public Phase PhaseConstruction { get; set; }
         public Phase PhaseDemolition { get; set; }
-        public string Guage { get; set; }
+        public string Gauge { get; set; }
         public string Quality { get; set; }
     }
 

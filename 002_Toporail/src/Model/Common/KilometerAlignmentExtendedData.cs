@@ -19,7 +19,7 @@ namespace Toporail.Model.Common
         /// <summary>
         /// Creates the definition in the working drawing once.
         /// </summary>
-        public static void AddingKilometerSolidProperties()
+        public static void AddKilometerAlignmentProperties()
         {
             TransactionHelper.Wrap(ta =>
             {
@@ -67,7 +67,7 @@ namespace Toporail.Model.Common
         /// <summary>
         /// The alignment's kilometre values, or null when it carries no such set.
         /// </summary>
-        public static KilometerValues IsKilometerAlignment(Transaction ta, ObjectId alignmentId)
+        public static KilometerValues GetKilometerValues(Transaction ta, ObjectId alignmentId)
         {
             ObjectId? setId = FindSet(ta, ta.GetObject(alignmentId, OpenMode.ForRead));
             if (setId is null) return null;

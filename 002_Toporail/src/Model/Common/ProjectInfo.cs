@@ -22,26 +22,26 @@ namespace Toporail.Model.Common
         /// The projects named in the alignments' "ToporailAlignment" sets, each with the phases its
         /// alignments name, once per number; phase 0 is a missing phase and is not listed.
         /// </summary>
-        public static List<ProjectInfo> GetAllProjectInforFromDrawing()
+        public static List<ProjectInfo> GetAllProjectInfoFromDrawing()
         {
             var infos = new List<TopoRailObjectProjectInfo>();
             TransactionHelper.Wrap(ta =>
             {
                 foreach (var id in HostApplicationServices.WorkingDatabase.GetAllObjectIdsOfType<Alignment>())
                 {
-                    infos.Add(ToporailAlignmentExtendedDataProperties.GetExtentedProperties((ObjectId)id, ta));
+                    infos.Add(ToporailAlignmentExtendedDataProperties.GetExtendedProperties((ObjectId)id, ta));
                 }
             }, false, false, false);
 
             return infos.Where(i => !string.IsNullOrEmpty(i.ProjectName)).GroupBy(i => i.ProjectName).Select(g =>
             {
-                var project = new ProjectInfo { Name = g.Key, Description = g.First().ProjectDescription, Creator = g.First().Projectcreator };
+                var project = new ProjectInfo { Name = g.Key, Description = g.First().ProjectDescription, Creator = g.First().ProjectCreator };
                 project.Phases.AddRange(g.SelectMany(i => new[] { i.PhaseConstruction, i.PhaseDemolition }).Where(p => p.Number != 0).GroupBy(p => p.Number).Select(p => p.First()));
                 return project;
             }).ToList();
         }
 
-        public static void AddProjectInforToFile(List<ProjectInfo> projectInfos, StreamWriter sw)
+        public static void AddProjectInfoToFile(List<ProjectInfo> projectInfos, StreamWriter sw)
         {
             foreach (ProjectInfo project in projectInfos)
             {

@@ -57,7 +57,7 @@ namespace Toporail.Model.Common
             this.AddPoint(elements);
             // Style lookups read PointCode, so it must be set above.
             this.PointStyle = CivilHelper.GetPointStyleName(this.PointCode);
-            this.LabelStyle = CivilHelper.GetPointLabeStyleName(this.PointCode);
+            this.LabelStyle = CivilHelper.GetPointLabelStyleName(this.PointCode);
         }
 
         /// <summary>

@@ -167,7 +167,7 @@ namespace Toporail.Model.Common
 
         public void AddKilometerAlignmentSubEntities(List<AlignmentSubEntity> subEntities) => AddAlignmentSubEntities(subEntities);
 
-        public void AddMilateJumpsEntities(StationEquationCollection stationEquations) =>
+        public void AddStationJumpEntities(StationEquationCollection stationEquations) =>
             AlignmentRecords.AddRange(stationEquations.Select(e => new TopoRailRecord("J", e.RawStationBack, e.StationBack, e.StationAhead)));
 
         public void SortKilometerAlignmentEntities() => SortAlignmentEntities();
@@ -182,7 +182,7 @@ namespace Toporail.Model.Common
 
         public void WriteProfileEntities(StreamWriter sw) => ProfileRecords.ForEach(sw.WriteLine);
 
-        public void WriteCANTEntites(StreamWriter sw) => CantRecords.ForEach(sw.WriteLine);
+        public void WriteCANTEntities(StreamWriter sw) => CantRecords.ForEach(sw.WriteLine);
 
         public void WriteKilometerAlignmentEntities(StreamWriter sw)
         {

@@ -12,11 +12,11 @@ namespace Toporail.Model.Common
             PhaseDemolition = new Phase();
         }
 
-        public string Guage { get; set; }
+        public string Gauge { get; set; }
         public string Quality { get; set; }
         public string ProjectName { get; set; }
         public string ProjectDescription { get; set; }
-        public string Projectcreator { get; set; }
+        public string ProjectCreator { get; set; }
         public string PhaseConstructionNumber { get; set; }
         public string PhaseDemolitionNumber { get; set; }
         public Phase PhaseConstruction { get; set; }

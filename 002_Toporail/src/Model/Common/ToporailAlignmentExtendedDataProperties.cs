@@ -22,20 +22,20 @@ namespace Toporail.Model.Common
         /// must be attached before its values can be written. The definition itself is only created
         /// by AddProperties, so that must already have run for this drawing.
         /// </summary>
-        public static void ADD(ObjectId AlignmetID, HorizontalAlignment TopoRailObject)
+        public static void Add(ObjectId AlignmentID, HorizontalAlignment TopoRailObject)
         {
             // Comes back as a default (null) ObjectId when no definition named propSetDefName
             // exists.
-            ObjectId PropertySetID = GetPropertySetDefinationID();
-            ApplyPropertySetDefination(AlignmetID, PropertySetID);
-            AddPropertiesToAlignment(AlignmetID, TopoRailObject);
+            ObjectId PropertySetID = GetPropertySetDefinitionID();
+            ApplyPropertySetDefinition(AlignmentID, PropertySetID);
+            AddPropertiesToAlignment(AlignmentID, TopoRailObject);
         }
 
         /// <summary>
         /// Scans the active drawing's property set definitions by name and returns the first match,
         /// or a default ObjectId when none matches.
         /// </summary>
-        public static ObjectId GetPropertySetDefinationID()
+        public static ObjectId GetPropertySetDefinitionID()
         {
             ObjectId PsetID;
             Document doc = Application.DocumentManager.MdiActiveDocument;
@@ -75,7 +75,7 @@ namespace Toporail.Model.Common
         /// Attaches the property set defined by PropertySetID to the object, which is opened for
         /// write in its own transaction.
         /// </summary>
-        public static void ApplyPropertySetDefination(ObjectId objectID, ObjectId PropertySetID)
+        public static void ApplyPropertySetDefinition(ObjectId objectID, ObjectId PropertySetID)
         {
             TransactionHelper.Wrap(ta =>
             {
@@ -104,7 +104,7 @@ namespace Toporail.Model.Common
                         return;
 
                     // These names are matched literally by the switch in AddPropertiesToAlignment
-                    // and the if-chain in GetExtentedProperties. A rename must be made in all
+                    // and the if-chain in GetExtendedProperties. A rename must be made in all
                     // three places.
                     Tuple<string, DataType>[] propertyDefinitions = new Tuple<string, DataType>[] {
                 Tuple.Create("Gauge", DataType.Text),
@@ -184,7 +184,7 @@ namespace Toporail.Model.Common
                         foreach (PropertyDefinition prop in propertySetDef.Definitions)
                         {
                             int id = propertySet.PropertyNameToId(prop.Name);
-                            object x1 = propertySet.GetAt(id);
+                            object value = propertySet.GetAt(id);
 
                             switch (prop.Name)
                             {
@@ -230,7 +230,7 @@ namespace Toporail.Model.Common
                                 case "Gauge":
                                     try
                                     {
-                                        propertySet.SetAt(id, TopoRailObject.Guage);
+                                        propertySet.SetAt(id, TopoRailObject.Gauge);
                                     }
                                     catch { }
                                     break;
@@ -316,7 +316,7 @@ namespace Toporail.Model.Common
         /// Reads the stored values back inside the caller's transaction, which must be open. The
         /// alignment and its sets are opened for write even though they are only read.
         /// </summary>
-        public static TopoRailObjectProjectInfo GetExtentedProperties(ObjectId AlignmentID, Transaction ta)
+        public static TopoRailObjectProjectInfo GetExtendedProperties(ObjectId AlignmentID, Transaction ta)
         {
             TopoRailObjectProjectInfo TopoRailprojectInfo = new TopoRailObjectProjectInfo();
             Civil.Alignment alignment = (Civil.Alignment)ta.GetObject(AlignmentID, OpenMode.ForWrite);
@@ -332,16 +332,16 @@ namespace Toporail.Model.Common
                     foreach (PropertyDefinition prop in propertySetDef.Definitions)
                     {
                         int id = propertySet.PropertyNameToId(prop.Name);
-                        object x1 = propertySet.GetAt(id);
+                        object value = propertySet.GetAt(id);
 
                         if (prop.Name == "Gauge")
                         {
                             try
                             {
                                 // Uses ToString rather than Convert.ToString. A null value throws
-                                // here and is swallowed, leaving Guage at whatever the constructor
+                                // here and is swallowed, leaving Gauge at whatever the constructor
                                 // set.
-                                TopoRailprojectInfo.Guage = x1.ToString();
+                                TopoRailprojectInfo.Gauge = value.ToString();
                             }
                             catch { }
                             continue;
@@ -351,7 +351,7 @@ namespace Toporail.Model.Common
                         {
                             try
                             {
-                                TopoRailprojectInfo.Quality = Convert.ToString(x1);
+                                TopoRailprojectInfo.Quality = Convert.ToString(value);
                             }
                             catch { }
                             continue;
@@ -360,7 +360,7 @@ namespace Toporail.Model.Common
                         {
                             try
                             {
-                                TopoRailprojectInfo.ProjectName = Convert.ToString(x1);
+                                TopoRailprojectInfo.ProjectName = Convert.ToString(value);
                             }
                             catch { }
                             continue;
@@ -369,7 +369,7 @@ namespace Toporail.Model.Common
                         {
                             try
                             {
-                                TopoRailprojectInfo.ProjectDescription = Convert.ToString(x1);
+                                TopoRailprojectInfo.ProjectDescription = Convert.ToString(value);
                             }
                             catch { }
                             continue;
@@ -378,7 +378,7 @@ namespace Toporail.Model.Common
                         {
                             try
                             {
-                                TopoRailprojectInfo.Projectcreator = Convert.ToString(x1);
+                                TopoRailprojectInfo.ProjectCreator = Convert.ToString(value);
                             }
                             catch { }
                             continue;
@@ -389,7 +389,7 @@ namespace Toporail.Model.Common
                             {
                                 // The phase numbers are kept as strings first and converted to int
                                 // after the loop. A stored 0 becomes "0" here and then Number 0.
-                                TopoRailprojectInfo.PhaseConstructionNumber = Convert.ToString(x1);
+                                TopoRailprojectInfo.PhaseConstructionNumber = Convert.ToString(value);
                             }
                             catch { }
                             continue;
@@ -402,7 +402,7 @@ namespace Toporail.Model.Common
                                 // created PhaseConstruction. If it is null, the exception is
                                 // swallowed and the value is lost. PhaseDemolition below follows
                                 // the same rule.
-                                TopoRailprojectInfo.PhaseConstruction.Description = Convert.ToString(x1);
+                                TopoRailprojectInfo.PhaseConstruction.Description = Convert.ToString(value);
                             }
                             catch { }
                             continue;
@@ -411,7 +411,7 @@ namespace Toporail.Model.Common
                         {
                             try
                             {
-                                TopoRailprojectInfo.PhaseConstruction.Comment = Convert.ToString(x1);
+                                TopoRailprojectInfo.PhaseConstruction.Comment = Convert.ToString(value);
                             }
                             catch { }
                             continue;
@@ -420,7 +420,7 @@ namespace Toporail.Model.Common
                         {
                             try
                             {
-                                TopoRailprojectInfo.PhaseDemolitionNumber = Convert.ToString(x1);
+                                TopoRailprojectInfo.PhaseDemolitionNumber = Convert.ToString(value);
                             }
                             catch { }
                             continue;
@@ -429,7 +429,7 @@ namespace Toporail.Model.Common
                         {
                             try
                             {
-                                TopoRailprojectInfo.PhaseDemolition.Description = Convert.ToString(x1);
+                                TopoRailprojectInfo.PhaseDemolition.Description = Convert.ToString(value);
                             }
                             catch { }
                             continue;
@@ -438,7 +438,7 @@ namespace Toporail.Model.Common
                         {
                             try
                             {
-                                TopoRailprojectInfo.PhaseDemolition.Comment = Convert.ToString(x1);
+                                TopoRailprojectInfo.PhaseDemolition.Comment = Convert.ToString(value);
                             }
                             catch { }
 

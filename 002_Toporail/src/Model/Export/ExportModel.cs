@@ -33,7 +33,7 @@ namespace Toporail.Model.Export
                 {
                     Alignment alignment = (Alignment)ta.GetObject(id, OpenMode.ForRead);
                     var row = new ExportableAlignment { Name = alignment.Name, ObjectID = id, ProfileID = alignment.GetProfileIds().Cast<ObjectId>().FirstOrDefault(p => ((Profile)ta.GetObject(p, OpenMode.ForRead)).ProfileType == ProfileType.FG), IsChecked = true };
-                    (KilometerAlignmentExtendedData.IsKilometerAlignment(ta, id) is null ? alignments : kilometerAlignments).Add(row);
+                    (KilometerAlignmentExtendedData.GetKilometerValues(ta, id) is null ? alignments : kilometerAlignments).Add(row);
                 }
 
                 foreach (ObjectId id in doc.PointGroups)
