@@ -132,9 +132,9 @@ namespace AddinTests
 
             var gra = new GraEntities(profileId).Collection;
             var readGra = new GraEntities(Path.Combine(model.OutPutPath, "G1.GRA")).Collection;
-            Func<GradientRecord, object> graFields = r => (r.chainage, r.height, r.radius, r.tangentAngle, r.pointIndex);
+            Func<GradientRecord, object> graFields = r => (r.chainage, r.height, r.radius, r.tangentLength, r.pointIndex);
             Assert.Equal(gra.Select(graFields), readGra.Select(graFields));
-            Assert.Equal((6.0, 999.0), (readGra[0].chainage, readGra[0].tangentAngle));
+            Assert.Equal((6.0, 999.0), (readGra[0].chainage, readGra[0].tangentLength));
             Assert.Equal(new[] { (1000.0, 0), (1100, 0), (1200, 0), (1210, 1000), (1250, 0), (1350, 0) }, readGra.Skip(1).Select(r => (Math.Round(r.chainage, 2), r.pointIndex)));
             Assert.Equal(new[] { -2000.0, 2000 }, readGra.Where(r => r.radius != 0).Select(r => Math.Round(r.radius, 6)));
         }

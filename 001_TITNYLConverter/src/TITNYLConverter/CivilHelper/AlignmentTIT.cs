@@ -35,7 +35,7 @@ namespace TITNYLConverter.CivilHelper
             
         }
         
-        # region Create Alignment from XML
+        # region Create Alignment from TIT data
 
         private void CreateAlignmentFromData(Model.ImportModel Model)
         {
@@ -79,7 +79,7 @@ namespace TITNYLConverter.CivilHelper
                             TITHelper.TITData PreviousTITData = null;
                             TITHelper.TITData CurrentTITData = Model.TITEntities.Collection[j];
                             TITHelper.TITData NextTITData = null;
-                            TITHelper.TITData NextBtnTITData = null;
+                            TITHelper.TITData NextToNextTITData = null;
 
                             if (j != 0)
                             {
@@ -92,7 +92,7 @@ namespace TITNYLConverter.CivilHelper
                             }
                             if (j < Model.TITEntities.Collection.Count - 2)
                             {
-                                NextBtnTITData = Model.TITEntities.Collection[j + 2];
+                                NextToNextTITData = Model.TITEntities.Collection[j + 2];
                             }
                             if (CurrentTITData.IsAlreadyCreated == false)
                             {
@@ -129,24 +129,24 @@ namespace TITNYLConverter.CivilHelper
                                         }
 
                                     }
-                                    else if (PreviousTITData != null && NextBtnTITData != null && NextBtnTITData.IsAlreadyCreated == true
+                                    else if (PreviousTITData != null && NextToNextTITData != null && NextToNextTITData.IsAlreadyCreated == true
                                         && NextTITData != null && NextTITData.IsAlreadyCreated == false && NextTITData.Geometry.IsSpiral)
                                     {
 
                                         if (PreviousTITData.Geometry.IsCurve
-                                            && NextBtnTITData.Geometry.IsCurve)
+                                            && NextToNextTITData.Geometry.IsCurve)
                                         {
                                             AddTwoSpiralsBetweenCurves(alignment, PreviousTITData, NextTITData,
-                                                NextBtnTITData, CurrentTITData);
+                                                NextToNextTITData, CurrentTITData);
                                         }
                                         else if (PreviousTITData.Geometry.IsLine &&
-                                                 NextBtnTITData.Geometry.IsLine)
+                                                 NextToNextTITData.Geometry.IsLine)
                                         {
                                             AddTwoSpiralsBetweenTangents(alignment, PreviousTITData, NextTITData,
-                                                NextBtnTITData, CurrentTITData);
+                                                NextToNextTITData, CurrentTITData);
                                         }
                                     }
-                                    else if (PreviousTITData != null && NextBtnTITData != null && NextBtnTITData.IsAlreadyCreated == false
+                                    else if (PreviousTITData != null && NextToNextTITData != null && NextToNextTITData.IsAlreadyCreated == false
                                         && NextTITData != null && NextTITData.IsAlreadyCreated == false && NextTITData.Geometry.IsSpiral)
                                     {
 

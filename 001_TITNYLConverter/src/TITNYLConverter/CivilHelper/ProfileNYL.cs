@@ -96,14 +96,14 @@ namespace TITNYLConverter.CivilHelper
                 // keeps its former ends.
                 if (IsExtensionRequired)
                 {
-                    RemoveFakeEntites(AlignmentID);
+                    RemoveFakeEntities(AlignmentID);
                 }
                 return;
             });
 
         }
 
-        private static void RemoveFakeEntites(ObjectId AlignmentID)
+        private static void RemoveFakeEntities(ObjectId AlignmentID)
         {
             TransactionHelper.Wrap((Transaction ta) =>
             {

@@ -137,21 +137,21 @@ namespace TITNYLConverter.NYLHelper
                 }
 
                 // Step 2: Write the file with UTF-8 encoding
-                using (StreamWriter productlines = new StreamWriter(filePath, append: false, encoding: Encoding.UTF8))
+                using (StreamWriter writer = new StreamWriter(filePath, append: false, encoding: Encoding.UTF8))
                 {
                     // The header line must be the fifth line of the file. The four empty lines
                     // come before it, and points follow one per line.
-                    productlines.WriteLine();
-                    productlines.WriteLine();
-                    productlines.WriteLine();
-                    productlines.WriteLine();
+                    writer.WriteLine();
+                    writer.WriteLine();
+                    writer.WriteLine();
+                    writer.WriteLine();
                     // Writes the header as "start reserved end", formatted by ToString below.
-                    productlines.WriteLine(ToString());
+                    writer.WriteLine(ToString());
 
                     // Write each profile point to the file
                     foreach (var item in Points)
                     {
-                        productlines.WriteLine(item.ToString());
+                        writer.WriteLine(item.ToString());
                     }
 
                     CivilDb.Event.Log(CivilDb.Event.Type.Information, "NYL Writer", $"NYL file successfully written to: {filePath}");

@@ -28,8 +28,8 @@ public class DrawingHelper {
             // still returned.
             try {
                 foreach (ObjectId item in Styles) {
-                    AlignmentStyle styles1 = (AlignmentStyle)x.GetObject(item, OpenMode.ForRead);
-                    Names.Add(item, styles1.Name);
+                    AlignmentStyle style = (AlignmentStyle)x.GetObject(item, OpenMode.ForRead);
+                    Names.Add(item, style.Name);
                 }
             } catch {
             }
@@ -56,8 +56,8 @@ public class DrawingHelper {
         AutoCAD.Extensions.DatabaseServices.TransactionHelper.Wrap(x => {
             try {
                 foreach (ObjectId item in Styles) {
-                    AlignmentLabelSetStyle styles1 = (AlignmentLabelSetStyle)x.GetObject(item, OpenMode.ForRead);
-                    Names.Add(item, styles1.Name);
+                    AlignmentLabelSetStyle style = (AlignmentLabelSetStyle)x.GetObject(item, OpenMode.ForRead);
+                    Names.Add(item, style.Name);
                 }
             } catch {
             }
@@ -80,8 +80,8 @@ public class DrawingHelper {
         AutoCAD.Extensions.DatabaseServices.TransactionHelper.Wrap(x => {
             try {
                 foreach (ObjectId item in Styles) {
-                    ProfileStyle styles1 = (ProfileStyle)x.GetObject(item, OpenMode.ForRead);
-                    Names.Add(item, styles1.Name);
+                    ProfileStyle style = (ProfileStyle)x.GetObject(item, OpenMode.ForRead);
+                    Names.Add(item, style.Name);
                 }
             } catch {
             }

@@ -17,29 +17,29 @@ public class GeometryHelper {
         PointVector = PointVector.RotateBy(StartAngle, Vector3d.ZAxis);
         // Each line runs ApproximateLength to both sides of its point, for example 50 gives a
         // 100-unit line centred on the point.
-        var NeweVectorEmptyPositive = PointVector.MultiplyBy(ApproximateLength);
+        var StartVectorPositive = PointVector.MultiplyBy(ApproximateLength);
         PointVector = Vector3d.XAxis;
         PointVector = PointVector.RotateBy(StartAngle, Vector3d.ZAxis);
-        var NeweVectorEmptypNegative = PointVector.MultiplyBy(-ApproximateLength);
+        var StartVectorNegative = PointVector.MultiplyBy(-ApproximateLength);
 
-        Point3d STARTPOINTLINE = StartPoint.Add(NeweVectorEmptyPositive);
-        Point3d ENDPOINTLINE = StartPoint.Add(NeweVectorEmptypNegative);
-        using var NewLineDown = new Line(STARTPOINTLINE, ENDPOINTLINE);
+        Point3d StartLineStart = StartPoint.Add(StartVectorPositive);
+        Point3d StartLineEnd = StartPoint.Add(StartVectorNegative);
+        using var StartLine = new Line(StartLineStart, StartLineEnd);
 
         PointVector = Vector3d.XAxis;
         PointVector = PointVector.RotateBy(EndAngle, Vector3d.ZAxis);
-        var ENDVECTORPOsitive = PointVector.MultiplyBy(ApproximateLength);
+        var EndVectorPositive = PointVector.MultiplyBy(ApproximateLength);
         PointVector = Vector3d.XAxis;
         PointVector = PointVector.RotateBy(EndAngle, Vector3d.ZAxis);
-        var ENDVECTORNEGAtive = PointVector.MultiplyBy(-ApproximateLength);
+        var EndVectorNegative = PointVector.MultiplyBy(-ApproximateLength);
 
-        Point3d LINESTARTPOSTOADD = EndPoint.Add(ENDVECTORPOsitive);
-        Point3d LINEENDPOSTOADD = EndPoint.Add(ENDVECTORNEGAtive);
-        using var NewLineUp = new Line(LINESTARTPOSTOADD, LINEENDPOSTOADD);
+        Point3d EndLineStart = EndPoint.Add(EndVectorPositive);
+        Point3d EndLineEnd = EndPoint.Add(EndVectorNegative);
+        using var EndLine = new Line(EndLineStart, EndLineEnd);
 
         // Lines are extended when intersecting, so the length only needs to be nonzero; StartPoint
         // picks the nearest crossing.
-        var IntersectionPoint = GetIntersectionPoint(NewLineUp, NewLineDown, StartPoint);
+        var IntersectionPoint = GetIntersectionPoint(EndLine, StartLine, StartPoint);
 
         return IntersectionPoint;
     }

@@ -60,11 +60,10 @@ namespace Syleto.Import.CivilHelper
                             if (double.IsNaN(Station))
                                 continue;
                             // On the first placed record with a radius, an extra PVI goes ahead of
-                            // the curve start so the curve has a tangent to sit on. The
-                            // tangentAngle field is passed as a tangent length here.
+                            // the curve start so the curve has a tangent to sit on.
                             if (i == 1 && entity.radius != 0)
                             {
-                                var PVC_Circular = GetPVC_Circular(Station, entity.height, entity.tangentAngle, entity.radius);
+                                var PVC_Circular = GetPVC_Circular(Station, entity.height, entity.tangentLength, entity.radius);
                                 // Moves that point 5 units further out along the PVI-to-PVC
                                 // direction, so the added PVI lies beyond the curve start rather
                                 // than on it.
@@ -76,14 +75,14 @@ namespace Syleto.Import.CivilHelper
                             // so the closing curve also has an outgoing tangent.
                             if (i == pt.Collection.Count - 1 && entity.radius != 0)
                             {
-                                var PVT_Circular = GetPVT_Circular(Station, entity.height, entity.tangentAngle, entity.radius);
+                                var PVT_Circular = GetPVT_Circular(Station, entity.height, entity.tangentLength, entity.radius);
 
                                 Profile.PVIs.AddPVI(PVT_Circular.Item1, PVT_Circular.Item2);
                             }
 
                             Profile.PVIs.AddPVI(Station, entity.height);
                         }
-                        catch (Exception) { Event.Log(Event.Type.Warning, "TRA/GRA Importer", $"Unable to Add PVI at elevation={entity.height}, radius={entity.radius}, tangentLength={entity.tangentAngle}"); }
+                        catch (Exception) { Event.Log(Event.Type.Warning, "TRA/GRA Importer", $"Unable to Add PVI at elevation={entity.height}, radius={entity.radius}, tangentLength={entity.tangentLength}"); }
                     }
                     #endregion --- Add PVIs  
 
@@ -120,7 +119,7 @@ namespace Syleto.Import.CivilHelper
 
                     // Remove added entities in start and end
                     if (isExtended)
-                        RemoveFakeEntites(AlignmentID);
+                        RemoveFakeEntities(AlignmentID);
                     // Runs after the helper lines are removed, so the extension is measured
                     // against the alignment's real start and end stations.
                     ExtendProfileWhenShorter(alignment, Profile);
@@ -296,7 +295,7 @@ namespace Syleto.Import.CivilHelper
         /// Removes whichever entities now sit at the alignment's start and end stations. This
         /// relies on those being the lines added by AddFakeEntitiesInStartAndEnd.
         /// </summary>
-        private static void RemoveFakeEntites(ObjectId AlignmentID)
+        private static void RemoveFakeEntities(ObjectId AlignmentID)
         {
             AutoCAD.Extensions.DatabaseServices.TransactionHelper.Wrap(ta =>
             {
@@ -338,13 +337,13 @@ namespace Syleto.Import.CivilHelper
             var Ref = ta.GetObject(refAlignmentID, OpenMode.ForRead) as Autodesk.Civil.DatabaseServices.Alignment;
 
             double Station = GetRawStation(Ref, CurrentStation);
-            bool booCheck = false;
+            bool isExtended = false;
 
             // When the station falls outside the reference alignment, helper lines are added
             // temporarily so the projection can still reach it, and they are removed afterwards.
             if (Station < Ref.StartingStation || Station > Ref.EndingStation)
             {
-                booCheck = AddFakeEntitiesInStartAndEnd(refAlignmentID);
+                isExtended = AddFakeEntitiesInStartAndEnd(refAlignmentID);
             }
 
             double STA = double.NaN;
@@ -355,8 +354,8 @@ namespace Syleto.Import.CivilHelper
                 Ref.DistanceToAlignment(Station, Current, out ST, out STA);
             }
             catch { }
-            if (booCheck)
-                RemoveFakeEntites(refAlignmentID);
+            if (isExtended)
+                RemoveFakeEntities(refAlignmentID);
             return STA;
         }
 

@@ -23,7 +23,7 @@ using Station = AutoCAD.Extensions.Civil.DatabaseServices.Station;
 namespace Syleto.Import.GraHelper
 {
     /// <summary>
-    /// Fields are in file order: chainage, height, radius, tangentAngle, pointIndex. RawStation is
+    /// Fields are in file order: chainage, height, radius, tangentLength, pointIndex. RawStation is
     /// used only to order records built from a profile.
     /// </summary>
     public class GradientRecord
@@ -31,7 +31,7 @@ namespace Syleto.Import.GraHelper
         public double chainage;
         public double height;
         public double radius;
-        public double tangentAngle;
+        public double tangentLength;
         public int pointIndex;
 
         public double RawStation { get; set; }
@@ -45,7 +45,7 @@ namespace Syleto.Import.GraHelper
             this.chainage = jumpedStation;
             this.height = elevation;
             this.radius = Radius;
-            this.tangentAngle = tangentlength;
+            this.tangentLength = tangentlength;
             this.pointIndex = pointindex;
             RawStation = rawstation;
         }
@@ -54,7 +54,7 @@ namespace Syleto.Import.GraHelper
         /// Uses the invariant culture with two-space separators so output does not depend on the
         /// machine's locale.
         /// </summary>
-        public override string ToString() => $"{chainage.ToString(CultureInfo.InvariantCulture)}  {height.ToString(CultureInfo.InvariantCulture)}  {radius.ToString(CultureInfo.InvariantCulture)}  {(tangentAngle).ToString(CultureInfo.InvariantCulture)}  {pointIndex.ToString(CultureInfo.InvariantCulture)}  ";
+        public override string ToString() => $"{chainage.ToString(CultureInfo.InvariantCulture)}  {height.ToString(CultureInfo.InvariantCulture)}  {radius.ToString(CultureInfo.InvariantCulture)}  {(tangentLength).ToString(CultureInfo.InvariantCulture)}  {pointIndex.ToString(CultureInfo.InvariantCulture)}  ";
 
 
     }
@@ -91,7 +91,7 @@ namespace Syleto.Import.GraHelper
                             gradientrecord.chainage = reader.ReadDouble();
                             gradientrecord.height = reader.ReadDouble();
                             gradientrecord.radius = reader.ReadDouble();
-                            gradientrecord.tangentAngle = reader.ReadDouble();
+                            gradientrecord.tangentLength = reader.ReadDouble();
                             gradientrecord.pointIndex = reader.ReadInt32();
 
                             Collection.Add(gradientrecord);
@@ -192,7 +192,7 @@ namespace Syleto.Import.GraHelper
                     }
 
                     Collection = Collection.OrderBy(e => e.RawStation).ToList();
-                    // The header carries the record count in chainage and 999 in tangentAngle. An
+                    // The header carries the record count in chainage and 999 in tangentLength. An
                     // empty profile gives a header of 0.
                     Collection = Collection.Prepend(new GradientRecord(Convert.ToDouble(Collection.Count()), 0, 0, 999, 0,0)).ToList();
 
@@ -233,7 +233,7 @@ namespace Syleto.Import.GraHelper
                         writer.Write(gradientrecord.chainage);
                         writer.Write(gradientrecord.height);
                         writer.Write(gradientrecord.radius);
-                        writer.Write(gradientrecord.tangentAngle);
+                        writer.Write(gradientrecord.tangentLength);
                         writer.Write(gradientrecord.pointIndex);
                     }
                 }
