@@ -36,9 +36,7 @@ public class FolderHelper
     private static Folder GetOrCreateFolder(Autodesk.AutoCAD.DatabaseServices.Transaction tr, ObjectId rootFolderId, string folderName)
     {
         var rootFolder = (Folder)tr.GetObject(rootFolderId, OpenMode.ForWrite);
-        ObjectId existing = ObjectId.Null;
-
-        existing = rootFolder.GetFolder(folderName);
+        ObjectId existing = rootFolder.GetFolder(folderName);
 
         if (existing == ObjectId.Null)
         {
@@ -56,7 +54,7 @@ public class FolderHelper
         StringBuilder sb = new StringBuilder();
         foreach (char c in Name)
         {
-            if ((c == '<') || (c == '>') || (c == '<') || (c == '>') || (c == '/') || (c == '\\') || (c == ':') || (c == ';')
+            if ((c == '<') || (c == '>') || (c == '/') || (c == '\\') || (c == ':') || (c == ';')
                 || (c == '=') || (c == '+') || (c == '|') || (c == ',') || (c == '*') || (c == '?') || (c == '“') || (c == '‘'))
             {
                 sb.Append("-");

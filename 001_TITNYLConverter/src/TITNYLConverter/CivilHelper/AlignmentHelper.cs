@@ -21,8 +21,7 @@ namespace TITNYLConverter.CivilHelper
                 // Only lines, spirals and arcs are kept, and any other entity kind is dropped.
                 if (item is AlignmentLine || item is AlignmentSpiral || item is AlignmentArc)
                 {
-                    var ent = (AlignmentCurve)item;
-                    sorted.Add(ent);
+                    sorted.Add((AlignmentCurve)item);
                 }
             }
 

@@ -280,9 +280,7 @@ namespace TITNYLConverter.CivilHelper
             TITHelper.TITData NextToNextEntity, TITHelper.TITData CurrentEntity)
         {
 
-            AlignmentEntity spiral = null;
-
-            spiral = alignment.Entities.AddFreeSSBetweenTangents(PreviousEntity.CivilAlignmentEntity.EntityId, NextToNextEntity.CivilAlignmentEntity.EntityId,
+            AlignmentEntity spiral = alignment.Entities.AddFreeSSBetweenTangents(PreviousEntity.CivilAlignmentEntity.EntityId, NextToNextEntity.CivilAlignmentEntity.EntityId,
                 CurrentEntity.Geometry.TransitionParam, NextEntity.Geometry.TransitionParam, SpiralParamType.AValue, false, SpiralType.Clothoid);
 
             CurrentEntity.IsAlreadyCreated = true;
@@ -301,13 +299,11 @@ namespace TITNYLConverter.CivilHelper
             TITHelper.TITData NextToNextEntity, TITHelper.TITData CurrentEntity)
         {
 
-            AlignmentEntity spiral = null;
-
             // Ratio of the two spirals' A parameters, which the API uses to size both halves of
             // the pair.
             var ratio = CurrentEntity.Geometry.TransitionParam/ NextEntity.Geometry.TransitionParam;
 
-            spiral = alignment.Entities.AddFreeSSBetweenCurves(PreviousEntity.CivilAlignmentEntity.EntityId, NextToNextEntity.CivilAlignmentEntity.EntityId,
+            AlignmentEntity spiral = alignment.Entities.AddFreeSSBetweenCurves(PreviousEntity.CivilAlignmentEntity.EntityId, NextToNextEntity.CivilAlignmentEntity.EntityId,
                 ratio, SpiralParamType.AValue, SpiralType.Clothoid);
 
             CurrentEntity.IsAlreadyCreated = true;
@@ -330,7 +326,6 @@ namespace TITNYLConverter.CivilHelper
             double StartDirection = GetEndDirectionFromEntity(previousEntity);
             double EndDirection = GetStartDirectionFromEntity(nextEntity);
 
-            Point3d intersectionPoint;
             Point3d FromPoint = GetEndPoint(previousEntity);
             Point3d ToPoint = GetStartPoint(nextEntity);
             
@@ -344,7 +339,7 @@ namespace TITNYLConverter.CivilHelper
             using Line line1 = new Line(FromPoint, FromPoint + direction1.MultiplyBy(extensionLength));
             using Line line2 = new Line(ToPoint, ToPoint + direction2.MultiplyBy(extensionLength));
 
-            intersectionPoint = GetIntersectionPointExtended(line1, line2);
+            Point3d intersectionPoint = GetIntersectionPointExtended(line1, line2);
 
             // Origin is the "no intersection" value from GetIntersectionPointExtended, so a true
             // crossing at 0,0 would also be skipped here and leave the spiral null.
@@ -364,12 +359,10 @@ namespace TITNYLConverter.CivilHelper
 
         private AlignmentEntity AddLine(Alignment alignment, TITHelper.TITData CurrentEntity, Point3d overrideStartPoint = default(Point3d))
         {
-            AlignmentEntity line = null;
-
             // A default Point3d equals Origin, so passing the origin as an override is treated the
             // same as no override.
             Point3d startPoint = overrideStartPoint == Point3d.Origin ? CurrentEntity.Coordinates.StartPoint : overrideStartPoint;
-            line = alignment.Entities.AddFixedLine(startPoint, CurrentEntity.Coordinates.EndPoint);
+            AlignmentEntity line = alignment.Entities.AddFixedLine(startPoint, CurrentEntity.Coordinates.EndPoint);
             CurrentEntity.IsAlreadyCreated = true;
             CurrentEntity.CivilAlignmentEntity = line;
 
@@ -379,12 +372,10 @@ namespace TITNYLConverter.CivilHelper
 
         private AlignmentEntity AddCurve(Alignment alignment, TITHelper.TITData CurrentEntity, Point3d overrideStartPoint = default(Point3d))
         {
-            AlignmentEntity arc = null;
-
             // Same Origin-as-default rule as in AddLine.
             Point3d startPoint = overrideStartPoint == Point3d.Origin ? CurrentEntity.Coordinates.StartPoint : overrideStartPoint;
 
-            arc = alignment.Entities.AddFixedCurve(startPoint, CurrentEntity.Coordinates.EndPoint, CurrentEntity.Geometry.CivilStartRadius, CurrentEntity.Geometry.IsClockWise);
+            AlignmentEntity arc = alignment.Entities.AddFixedCurve(startPoint, CurrentEntity.Coordinates.EndPoint, CurrentEntity.Geometry.CivilStartRadius, CurrentEntity.Geometry.IsClockWise);
             CurrentEntity.IsAlreadyCreated = true;
             CurrentEntity.CivilAlignmentEntity = arc;
 
@@ -505,9 +496,9 @@ namespace TITNYLConverter.CivilHelper
                 Database acCurDb = HostApplicationServices.WorkingDatabase;
                 BlockTable acBlkTbl = ta.GetObject(acCurDb.BlockTableId, OpenMode.ForRead) as BlockTable;
                 BlockTableRecord acBlkTblRec = ta.GetObject(
-                    (ObjectId)acBlkTbl[BlockTableRecord.ModelSpace], OpenMode.ForWrite) as BlockTableRecord;
-                acBlkTblRec.AppendEntity((Entity)dbObject);
-                ta.AddNewlyCreatedDBObject((DBObject)dbObject, true);
+                    acBlkTbl[BlockTableRecord.ModelSpace], OpenMode.ForWrite) as BlockTableRecord;
+                acBlkTblRec.AppendEntity(dbObject);
+                ta.AddNewlyCreatedDBObject(dbObject, true);
 
                 return;
             }));

@@ -35,8 +35,6 @@ namespace TITNYLConverter.CivilHelper
                 var alignment = ta.GetObject(AlignmentID, OpenMode.ForRead) as Alignment;
 
                 CivilDocument civDoc = CivilDocument.GetCivilDocument(HostApplicationServices.WorkingDatabase);
-                ProfileID = new ObjectId();
-
                 // The profile always gets the first profile label set style in the drawing.
                 var defaultLabelStyle = civDoc.Styles.LabelSetStyles.ProfileLabelSetStyles[0];
 
@@ -45,12 +43,11 @@ namespace TITNYLConverter.CivilHelper
                     _model.SelectedProfileStyle,
                     defaultLabelStyle);
                 var profile = ta.GetObject(ProfileID, OpenMode.ForWrite) as Profile;
-                var length = double.NaN;
 
                 // When the points run past the alignment's start or end station, the alignment is
                 // lengthened by 'length' at both ends so PVIs outside its range can still be
                 // added. If it cannot be lengthened, it stays as it is and nothing is removed below.
-                var IsExtensionRequired = nylData.IsExtensionRequiredAndOutEstimateExtension(alignment.StartingStation, alignment.EndingStation, out length);
+                var IsExtensionRequired = nylData.IsExtensionRequiredAndOutEstimateExtension(alignment.StartingStation, alignment.EndingStation, out double length);
 
                 if (IsExtensionRequired)
                 {
