@@ -35,8 +35,7 @@ namespace Toporail
                     // The template is looked up in a "Template" folder beside the add-in's own
                     // folder. Single() throws when the folder or file is missing or duplicated,
                     // and the catch below then skips the style import without telling the user.
-                    string templatePath = new FileInfo(typeof(ToporailAddin).Assembly.Location).Directory.Parent.GetDirectories("Template").Single().GetFiles("Toporail_Template_CogoPoints.dwg").Single().FullName;
-                    FileInfo dwgToImport = new FileInfo(templatePath);
+                    FileInfo dwgToImport = new FileInfo(typeof(ToporailAddin).Assembly.Location).Directory.Parent.GetDirectories("Template").Single().GetFiles("Toporail_Template_CogoPoints.dwg").Single();
                     ImportStylesFromDwg(Application.DocumentManager.CurrentDocument, dwgToImport);
                 }
                 catch

@@ -108,8 +108,7 @@ namespace Toporail.UI
             // The saved layer is stored as the ToString text of its id and is matched by string.
             // If nothing matches, FirstOrDefault yields the default value, for example on first
             // use or when that layer no longer exists.
-            var selectedLayer = Toporail.Model.Common.CivilHelper.GetLayerIDS().Where(id => id.ToString() == Settings1.Default.SelectedLayerID).FirstOrDefault();
-            changeLayerSettings.layerID = selectedLayer;
+            changeLayerSettings.layerID = Toporail.Model.Common.CivilHelper.GetLayerIDS().Where(id => id.ToString() == Settings1.Default.SelectedLayerID).FirstOrDefault();
 
 
             var layerDialog = new LayerDialog(changeLayerSettings);
@@ -152,8 +151,7 @@ namespace Toporail.UI
             var changeTypSettings = new ChangeTypSettings();
 
 
-            var item = new CollectionView(CivilHelper.GetAlignmentStyleNames(_doc));
-            changeTypSettings.Items = item;
+            changeTypSettings.Items = new CollectionView(CivilHelper.GetAlignmentStyleNames(_doc));
             // If the saved name is not in the list, nothing is preselected.
             changeTypSettings.SelectedTyp = Settings1.Default.SelectedAlignmentstyle;
             changeTypSettings.Header = Toporail.Properties.Resources.SelectAlignmentStyle;
@@ -194,8 +192,7 @@ namespace Toporail.UI
             var changeTypSettings = new ChangeTypSettings();
 
 
-var item = new CollectionView(CivilHelper.GetAlignmentlabelSetNames(_doc));
-            changeTypSettings.Items = item;
+            changeTypSettings.Items = new CollectionView(CivilHelper.GetAlignmentlabelSetNames(_doc));
             changeTypSettings.SelectedTyp = Settings1.Default.SelectedAlignmentLabelstyle;
             changeTypSettings.Header = Toporail.Properties.Resources.SelectAlignmentLabelStyle;
             changeTypSettings.ToolTip = Toporail.Properties.Resources.ChangeAlignmentLabelStyle;
@@ -231,8 +228,7 @@ var item = new CollectionView(CivilHelper.GetAlignmentlabelSetNames(_doc));
             var changeTypSettings = new ChangeTypSettings();
 
 
-var item = new CollectionView(CivilHelper.GetProfileStyleNames(_doc));
-            changeTypSettings.Items = item;
+            changeTypSettings.Items = new CollectionView(CivilHelper.GetProfileStyleNames(_doc));
             changeTypSettings.SelectedTyp = Settings1.Default.SelectedProfileStyle;
             changeTypSettings.Header = Toporail.Properties.Resources.SelectProfileStyle;
             changeTypSettings.ToolTip = Toporail.Properties.Resources.ChangeProfileStyle;
@@ -267,8 +263,7 @@ var item = new CollectionView(CivilHelper.GetProfileStyleNames(_doc));
             var changeTypSettings = new ChangeTypSettings();
 
 
-var item = new CollectionView(CivilHelper.GetProfilelabelSetNames(_doc));
-            changeTypSettings.Items = item;
+            changeTypSettings.Items = new CollectionView(CivilHelper.GetProfilelabelSetNames(_doc));
             changeTypSettings.SelectedTyp = Settings1.Default.SelectedProfileLabelStyle;
             changeTypSettings.Header = Toporail.Properties.Resources.SelectProfileLableStyle;
             changeTypSettings.ToolTip = Toporail.Properties.Resources.ChangeProfileLabelStyle;
@@ -378,8 +373,7 @@ var item = new CollectionView(CivilHelper.GetProfilelabelSetNames(_doc));
 
             var changeLayerSettings = new ChangeLayerSettings(Toporail.Properties.Resources.SelectLayer, Toporail.Properties.Resources.ChangeLayer);
 
-            var selectedLayer = Toporail.Model.Common.CivilHelper.GetLayerIDS().Where(id => id.ToString() == Settings1.Default.SelectedKilometerLayerID).FirstOrDefault();
-            changeLayerSettings.layerID = selectedLayer;
+            changeLayerSettings.layerID = Toporail.Model.Common.CivilHelper.GetLayerIDS().Where(id => id.ToString() == Settings1.Default.SelectedKilometerLayerID).FirstOrDefault();
 
 
             var layerDialog = new LayerDialog(changeLayerSettings);
@@ -420,8 +414,7 @@ var item = new CollectionView(CivilHelper.GetProfilelabelSetNames(_doc));
             var changeTypSettings = new ChangeTypSettings();
 
 
-var item = new CollectionView(CivilHelper.GetAlignmentStyleNames(_doc));
-            changeTypSettings.Items = item;
+            changeTypSettings.Items = new CollectionView(CivilHelper.GetAlignmentStyleNames(_doc));
             changeTypSettings.SelectedTyp = Settings1.Default.SelectedKilomterAlignmentstyle;
             changeTypSettings.Header = Toporail.Properties.Resources.SelectAlignmentStyle;
             changeTypSettings.ToolTip = Toporail.Properties.Resources.ChangeAlignmentStyle;
@@ -455,8 +448,7 @@ var item = new CollectionView(CivilHelper.GetAlignmentStyleNames(_doc));
             var changeTypSettings = new ChangeTypSettings();
 
 
-var item = new CollectionView(CivilHelper.GetAlignmentlabelSetNames(_doc));
-            changeTypSettings.Items = item;
+            changeTypSettings.Items = new CollectionView(CivilHelper.GetAlignmentlabelSetNames(_doc));
             changeTypSettings.SelectedTyp = Settings1.Default.SelectedkilometerAlignmentLabelstyle;
             changeTypSettings.Header = Toporail.Properties.Resources.SelectAlignmentLabelStyle;
             changeTypSettings.ToolTip = Toporail.Properties.Resources.ChangeAlignmentLabelStyle;
@@ -492,8 +484,7 @@ var item = new CollectionView(CivilHelper.GetAlignmentlabelSetNames(_doc));
             var changeTypSettings = new ChangeTypSettings();
 
 
-var item = new CollectionView(CivilHelper.GetProfileStyleNames(_doc));
-            changeTypSettings.Items = item;
+            changeTypSettings.Items = new CollectionView(CivilHelper.GetProfileStyleNames(_doc));
             changeTypSettings.SelectedTyp = Settings1.Default.SelectedKilometerProfileStyle;
             changeTypSettings.Header = Toporail.Properties.Resources.SelectProfileStyle;
             changeTypSettings.ToolTip = Toporail.Properties.Resources.ChangeProfileStyle;
@@ -526,8 +517,7 @@ var item = new CollectionView(CivilHelper.GetProfileStyleNames(_doc));
         {
             var changeTypSettings = new ChangeTypSettings();
 
-var item = new CollectionView(CivilHelper.GetProfilelabelSetNames(_doc));
-            changeTypSettings.Items = item;
+            changeTypSettings.Items = new CollectionView(CivilHelper.GetProfilelabelSetNames(_doc));
             changeTypSettings.SelectedTyp = Settings1.Default.SelectedKilometerProfileLabelStyle;
             changeTypSettings.Header = Toporail.Properties.Resources.SelectProfileLableStyle;
             changeTypSettings.ToolTip = Toporail.Properties.Resources.ChangeProfileLabelStyle;
@@ -629,8 +619,7 @@ var item = new CollectionView(CivilHelper.GetProfilelabelSetNames(_doc));
 
 
 // Names come from the document captured in the constructor.
-var item = new CollectionView(CivilHelper.GetPointStyleNames(_doc));
-            changeTypSettings.Items = item;
+            changeTypSettings.Items = new CollectionView(CivilHelper.GetPointStyleNames(_doc));
             changeTypSettings.SelectedTyp = Settings1.Default.SelectedPointStyle;
             changeTypSettings.Header = Toporail.Properties.Resources.SelectPointStyle;
             changeTypSettings.ToolTip = Toporail.Properties.Resources.ChangePointStyle;
@@ -670,8 +659,7 @@ var item = new CollectionView(CivilHelper.GetPointStyleNames(_doc));
             var changeTypSettings = new ChangeTypSettings();
 
 
-var item = new CollectionView(CivilHelper.GetPointLabelStyleNames(_doc));
-            changeTypSettings.Items = item;
+            changeTypSettings.Items = new CollectionView(CivilHelper.GetPointLabelStyleNames(_doc));
             changeTypSettings.SelectedTyp = Settings1.Default.SelectedPointLabelStyle;
             changeTypSettings.Header = Toporail.Properties.Resources.SelectPointLabelStyle;
             changeTypSettings.ToolTip = Toporail.Properties.Resources.ChangePointLabelStyle;

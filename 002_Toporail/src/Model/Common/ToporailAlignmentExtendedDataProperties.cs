@@ -37,13 +37,10 @@ namespace Toporail.Model.Common
         /// </summary>
         public static ObjectId GetPropertySetDefinitionID()
         {
-            ObjectId PsetID;
+            ObjectId PsetID = new ObjectId();
             Document doc = Application.DocumentManager.MdiActiveDocument;
             Database db = doc.Database;
             DictionaryPropertySetDefinitions dictPropSetDef = new DictionaryPropertySetDefinitions(db);
-
-            PsetID = new ObjectId();
-
 
             // The return inside the lambda only leaves the lambda. It stops the scan at the first
             // match, and PsetID carries the result out.
