@@ -107,12 +107,10 @@ public class DrawingHelper {
         AutoCAD.Extensions.DatabaseServices.TransactionHelper.Wrap(x => {
             // A failure leaves only the layers read before it in the result.
             try {
-                LayerTable acLyrTbl;
-                acLyrTbl = (LayerTable)x.GetObject(db.LayerTableId, OpenMode.ForRead);
+                LayerTable acLyrTbl = (LayerTable)x.GetObject(db.LayerTableId, OpenMode.ForRead);
                 {
                     foreach (ObjectId acObjId in acLyrTbl) {
-                        LayerTableRecord acLyrTblRec;
-                        acLyrTblRec = (LayerTableRecord)x.GetObject(acObjId, OpenMode.ForRead);
+                        LayerTableRecord acLyrTblRec = (LayerTableRecord)x.GetObject(acObjId, OpenMode.ForRead);
                         IDS.Add(acObjId, acLyrTblRec.Name);
                     }
                 }

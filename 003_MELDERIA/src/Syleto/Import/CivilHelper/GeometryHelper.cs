@@ -39,9 +39,7 @@ public class GeometryHelper {
 
         // Lines are extended when intersecting, so the length only needs to be nonzero; StartPoint
         // picks the nearest crossing.
-        var IntersectionPoint = GetIntersectionPoint(EndLine, StartLine, StartPoint);
-
-        return IntersectionPoint;
+        return GetIntersectionPoint(EndLine, StartLine, StartPoint);
     }
 
     /// <summary>
@@ -60,14 +58,14 @@ public class GeometryHelper {
 
             if (IsCloseTo) {
                 // With no crossings, such as parallel lines, Min throws, and so does this method.
-                Distance = points.Select(i => i.DistanceTo(new Point3d(PointToCompare.X, PointToCompare.Y, PointToCompare.Z))).Min();
+                Distance = points.Select(i => i.DistanceTo(PointToCompare)).Min();
             } else if (!IsCloseTo) {
-                Distance = points.Select(i => i.DistanceTo(new Point3d(PointToCompare.X, PointToCompare.Y, PointToCompare.Z))).Max();
+                Distance = points.Select(i => i.DistanceTo(PointToCompare)).Max();
             }
 
             // Exact equality holds because each distance comes from the same calculation as the
             // chosen value.
-            return points.Where(i => i.DistanceTo(new Point3d(PointToCompare.X, PointToCompare.Y, PointToCompare.Z)) == Distance).FirstOrDefault();
+            return points.Where(i => i.DistanceTo(PointToCompare) == Distance).FirstOrDefault();
         } catch (Exception e) {
             throw new InvalidOperationException("The lines do not cross.", e);
         }

@@ -110,7 +110,7 @@ namespace Syleto.Import.CivilHelper
                                 // Finds the PVI nearest the given station and elevation; this
                                 // assumes it is the PVI that the first loop added for this record.
                                 var PVI = Profile.PVIs.GetPVIAt(Station, item.height);
-                                var tmp = Profile.Entities.AddFreeCircularCurveByPVIAndRadius(PVI, Math.Abs(item.radius));
+                                Profile.Entities.AddFreeCircularCurveByPVIAndRadius(PVI, Math.Abs(item.radius));
                             }
                         }
                         catch (Exception ) { Event.Log(Event.Type.Warning, "TRA/GRA Importer", "Unable to add CircularCurveByPVI at station" + item.chainage); }

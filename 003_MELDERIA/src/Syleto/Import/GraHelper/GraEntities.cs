@@ -194,7 +194,7 @@ namespace Syleto.Import.GraHelper
                     Collection = Collection.OrderBy(e => e.RawStation).ToList();
                     // The header carries the record count in chainage and 999 in tangentLength. An
                     // empty profile gives a header of 0.
-                    Collection = Collection.Prepend(new GradientRecord(Convert.ToDouble(Collection.Count()), 0, 0, 999, 0,0)).ToList();
+                    Collection = Collection.Prepend(new GradientRecord(Collection.Count, 0, 0, 999, 0,0)).ToList();
 
                 }
                 catch (System.Exception ex)

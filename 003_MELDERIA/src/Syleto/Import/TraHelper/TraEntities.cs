@@ -105,7 +105,7 @@ namespace Syleto.Import.TraHelper
                         double equationRawStation = sEquation.RawStationBack;
                         Point2d point = mainAlignment.PointLocation(equationRawStation);
                         mainAlignment.Entities.EntityAtStation(equationRawStation);
-                        Collection.Add(new TrackRecord(6, point.X, point.Y, sEquation.StationBack, sEquation.StationAhead - sEquation.StationBack, equationRawStation));
+                        Collection.Add(new TrackRecord((int)TraEntityType.StationJump, point.X, point.Y, sEquation.StationBack, sEquation.StationAhead - sEquation.StationBack, equationRawStation));
                     }
 
                     foreach (AlignmentCurve curve in curves)
@@ -137,14 +137,14 @@ namespace Syleto.Import.TraHelper
                             // from their definition.
                             if (curve is AlignmentLine line)
                             {
-                                Collection.Add(new TrackRecord(0, 0, line.StartPoint.X, line.StartPoint.Y, line.Direction, sStation.Value, 0, line.Length, startCant, endCant, line.StartStation, line.EndPoint, line.Direction, eStation.Value));
+                                Collection.Add(new TrackRecord(0, 0, line.StartPoint.X, line.StartPoint.Y, line.Direction, sStation.Value, (int)TraEntityType.Line, line.Length, startCant, endCant, line.StartStation, line.EndPoint, line.Direction, eStation.Value));
                             }
                             else if (curve is AlignmentArc arc)
                             {
                                 // A clockwise arc gets a positive radius and a counterclockwise
                                 // arc a negative one.
                                 double radius = arc.Clockwise ? arc.Radius : -arc.Radius;
-                                Collection.Add(new TrackRecord(radius, radius, arc.StartPoint.X, arc.StartPoint.Y, arc.StartDirection, sStation.Value, 1, arc.Length, startCant, endCant, arc.StartStation, arc.EndPoint, arc.EndDirection, eStation.Value));
+                                Collection.Add(new TrackRecord(radius, radius, arc.StartPoint.X, arc.StartPoint.Y, arc.StartDirection, sStation.Value, (int)TraEntityType.Arc, arc.Length, startCant, endCant, arc.StartStation, arc.EndPoint, arc.EndDirection, eStation.Value));
                             }
                             else if (curve is AlignmentSpiral spiral)
                             {
@@ -196,13 +196,13 @@ namespace Syleto.Import.TraHelper
 
                             if (subEntity is AlignmentSubEntityLine line)
                             {
-                                Collection.Add(new TrackRecord(0, 0, line.StartPoint.X, line.StartPoint.Y, line.Direction, sStation.Value, 0, line.Length, startCant, endCant, line.StartStation, line.EndPoint, line.Direction, eStation.Value));
+                                Collection.Add(new TrackRecord(0, 0, line.StartPoint.X, line.StartPoint.Y, line.Direction, sStation.Value, (int)TraEntityType.Line, line.Length, startCant, endCant, line.StartStation, line.EndPoint, line.Direction, eStation.Value));
                             }
                             else if (subEntity is AlignmentSubEntityArc arc)
                             {
                                 double radius = arc.Clockwise ? arc.Radius : -arc.Radius;
 
-                                Collection.Add(new TrackRecord(radius, radius, arc.StartPoint.X, arc.StartPoint.Y, arc.StartDirection, sStation.Value, 1, arc.Length, startCant, endCant, arc.StartStation, arc.EndPoint, arc.EndDirection, eStation.Value));
+                                Collection.Add(new TrackRecord(radius, radius, arc.StartPoint.X, arc.StartPoint.Y, arc.StartDirection, sStation.Value, (int)TraEntityType.Arc, arc.Length, startCant, endCant, arc.StartStation, arc.EndPoint, arc.EndDirection, eStation.Value));
                             }
                             else if (subEntity is AlignmentSubEntitySpiral spiral)
                             {
@@ -230,10 +230,9 @@ namespace Syleto.Import.TraHelper
                     {
                         // A jump record takes the end direction of the record just before it. A
                         // jump at index 0 keeps its constructed angle.
-                        if (Collection[i].id == 6 && i != 0)
+                        if (Collection[i].GetEntityType() == TraEntityType.StationJump && i != 0)
                         {
-                            TrackRecord previousitem = Collection[i - 1];
-                            Collection[i].tangentAngle = previousitem.EndDirection;
+                            Collection[i].tangentAngle = Collection[i - 1].EndDirection;
                         }
                     }
 
@@ -241,7 +240,7 @@ namespace Syleto.Import.TraHelper
                     // the last non-jump record. If there is no such record, lastrecord is null and
                     // the exception is logged by the outer catch.
                     TrackRecord lastrecord = Collection.LastOrDefault(e => e.GetEntityType() != TraEntityType.StationJump);
-                    Collection.Add(new TrackRecord(lastrecord.startRadius, lastrecord.endRadius, lastrecord.EndPoint.X, lastrecord.EndPoint.Y, lastrecord.EndDirection, lastrecord.EndJumpedStation, (int)lastrecord.id));
+                    Collection.Add(new TrackRecord(lastrecord.startRadius, lastrecord.endRadius, lastrecord.EndPoint.X, lastrecord.EndPoint.Y, lastrecord.EndDirection, lastrecord.EndJumpedStation, lastrecord.id));
 
                     // The header must be prepended last. Its id is the record count minus one, for
                     // example three elements plus the closing record give 3.
