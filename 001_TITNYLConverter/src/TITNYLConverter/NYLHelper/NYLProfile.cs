@@ -114,7 +114,7 @@ namespace TITNYLConverter.NYLHelper
             // file was written.
             try
             {
-                // Step 1: Check if the file already exists and is being used
+                // Check if the file already exists and is being used
                 if (File.Exists(filePath))
                 {
                     // This checks an existing file only. An exclusive open fails when another
@@ -136,7 +136,7 @@ namespace TITNYLConverter.NYLHelper
                     }
                 }
 
-                // Step 2: Write the file with UTF-8 encoding
+                // Write the file with UTF-8 encoding
                 using (StreamWriter writer = new StreamWriter(filePath, append: false, encoding: Encoding.UTF8))
                 {
                     // The header line must be the fifth line of the file. The four empty lines
