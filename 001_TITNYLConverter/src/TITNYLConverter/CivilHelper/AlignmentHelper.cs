@@ -8,7 +8,7 @@ namespace TITNYLConverter.CivilHelper
     {
 
         /// <summary>
-        /// Sorts an AlignmentEntityCollectino by Station
+        /// Sorts an AlignmentEntityCollection by Station
         /// </summary>
         /// <param name="collection"></param>
         /// <returns></returns>

@@ -195,9 +195,9 @@ namespace TITNYLConverter.Model
             this.AlignmentStyles.TryGetValue(this.SelectedAlignmentStyle, out alstyle);
             TITNYLConverter.Properties.Settings.Default.AlignmentStyle = alstyle;
 
-            string alstyleabel;
-            this.AlignmentLabelStyles.TryGetValue(this.SelectedlabelStyle, out alstyleabel);
-            TITNYLConverter.Properties.Settings.Default.AlignmentLabelStyle = alstyleabel;
+            string allabelstyle;
+            this.AlignmentLabelStyles.TryGetValue(this.SelectedlabelStyle, out allabelstyle);
+            TITNYLConverter.Properties.Settings.Default.AlignmentLabelStyle = allabelstyle;
 
             string pflayer;
             this.AllLayers.TryGetValue((ObjectId)this.ProfileLayer, out pflayer);

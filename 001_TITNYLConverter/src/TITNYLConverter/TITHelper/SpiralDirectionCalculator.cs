@@ -15,7 +15,7 @@ namespace TITNYLConverter.TITHelper
         public void CalculateStartEndDirections(Point3d startPoint, Point3d endPoint, double startRadius, double endRadius, double spiralA, bool isClockwise)
         {
             // Angle of the chord pointing from the end point back to the start point.
-            double angel = (startPoint - endPoint).GetAngle2d();
+            double chordAngle = (startPoint - endPoint).GetAngle2d();
 
             // Spiral length L = A²/R, counted only for positive radii; zero or negative radius
             // gives 0. Example: A=100, R=200 gives L=50.
@@ -27,8 +27,8 @@ namespace TITNYLConverter.TITHelper
             double angleFrom = (fromSpiralLength * fromSpiralLength) / (2.0 * spiralA * spiralA);
             double angleTo = (toSpiralLength * toSpiralLength) / (2.0 * spiralA * spiralA);
 
-            double dirStart = angel;
-            double dirEnd = angel;
+            double dirStart = chordAngle;
+            double dirEnd = chordAngle;
 
             double sign = isClockwise ? -1 : 1;
 
