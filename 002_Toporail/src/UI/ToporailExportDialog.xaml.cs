@@ -34,7 +34,6 @@ namespace Toporail.UI
             this.InitializeComponent();
             this.DataContext = exportModel;
             _ExportModel = exportModel;
-            _ExportModel = exportModel;
         }
         private void Button_browseExportFile_Click(object sender, RoutedEventArgs e)
         {

@@ -29,7 +29,7 @@ namespace Toporail.Model.Export
             Database db = HostApplicationServices.WorkingDatabase;
             TransactionHelper.Wrap(ta =>
             {
-                foreach (ObjectId id in db.GetAllObjectIdsOfType<Alignment>().Select(id => (ObjectId)id))
+                foreach (ObjectId id in db.GetAllObjectIdsOfType<Alignment>())
                 {
                     Alignment alignment = (Alignment)ta.GetObject(id, OpenMode.ForRead);
                     var row = new ExportableAlignment { Name = alignment.Name, ObjectID = id, ProfileID = alignment.GetProfileIds().Cast<ObjectId>().FirstOrDefault(p => ((Profile)ta.GetObject(p, OpenMode.ForRead)).ProfileType == ProfileType.FG), IsChecked = true };
